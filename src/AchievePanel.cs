@@ -1,0 +1,6 @@
+/// <summary>
+/// Panel subclass with no members of its own.
+/// </summary>
+public class AchievePanel : Panel
+{
+}

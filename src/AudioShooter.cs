@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AudioShooter : MonoBehaviour
+{
+	public AudioClip m_audioClip = null;
+
+	void OnEnable()
+	{
+		AudioSystem.Instance.PlayEffect(m_audioClip);
+	}
+}

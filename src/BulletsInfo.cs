@@ -1,0 +1,68 @@
+using System;
+using System.Xml;
+using UnityEngine;
+
+/// <summary>
+/// Ammunition is stackable: no equipping, no uniqueness, no durability.
+/// </summary>
+public class BulletsInfo : ItemInfo
+{
+	public enum Type
+	{
+		PISTOL,
+		RIFLE,
+		SHOTGUN,
+		SPREAD,
+		ENERGY,
+		GRENADE,
+		ROCKET,
+		_COUNT,
+		_UNKNOWN
+	};
+
+	public Type	m_type;
+	
+	public override bool IsType(int type)
+	{
+		return (int)m_type == type;
+	}
+
+	public override bool IsEquipType() { return false; }
+	
+	public override bool IsUniqueType() { return false; }
+	
+	public override bool IsDurabilityType() { return false; }
+
+	public override bool Load(XmlAttributeCollection attrCollection)
+	{
+		if(false == base.Load(attrCollection)) return false;
+
+		string bulletTypeString = attrCollection["type"].Value;
+		// An empty type attribute gives _UNKNOWN; a missing attribute throws instead.
+		if(string.IsNullOrEmpty(bulletTypeString))
+			m_type = Type._UNKNOWN;
+		else
+			m_type = (Type)(int)Enum.Parse(typeof(Type), attrCollection["type"].Value);
+
+		return true;
+	}
+	
+	public override string GetSubTypeString()
+	{
+		return Enum.GetName(typeof(Type), m_type);
+	}
+	
+	/// <summary>
+	/// Matches case-insensitively; an unknown name is logged and gives _UNKNOWN.
+	/// </summary>
+	public static Type Convert(string str)
+	{
+		Type res = Type._UNKNOWN;
+		try {
+			res = (Type)(int)Enum.Parse(typeof(BulletsInfo.Type), str, true);
+		} catch (System.ArgumentException ex) {
+			Debug.LogError(ex.ToString());
+		}
+		return res;
+	}
+};

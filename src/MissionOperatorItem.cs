@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to MissionItem.
+/// </summary>
+public class MissionOperatorItem : MissionItem
+{
+}

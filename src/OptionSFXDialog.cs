@@ -1,0 +1,60 @@
+using UnityEngine;
+
+/// <summary>
+/// Option page for sound effects: on/off reflects whether effect volume is exactly zero.
+/// </summary>
+public class OptionSFXDialog : OptionContentDialog
+{
+    public UIRadioBtn m_onButton;
+    public UIRadioBtn m_offButton;
+
+    private bool m_initialized = false;
+
+    protected override void Start()
+    {
+        base.Start();
+
+        if (null != m_onButton)
+        {
+            m_onButton.SetValueChangedDelegate(OnSelectPositive);
+        }
+
+        if (null != m_offButton)
+        {
+            m_offButton.SetValueChangedDelegate(OnSelectNegative);
+        }
+
+        // Only an exact zero volume counts as off; any nonzero volume shows the on button.
+        bool isChecked = 0.0f == AudioSystem.Instance.EFFECT_VOLUME;
+        m_onButton.Value = !isChecked;
+        m_offButton.Value = isChecked;
+
+        // Set last so that the radio values assigned above do not mute or close the dialog.
+        m_initialized = true;
+    }
+
+    protected override void OnSelectPositive(IUIObject obj)
+    {
+        base.OnSelectPositive(obj);
+
+        if (true == m_initialized)
+        {
+            AudioSystem.Instance.MuteEffect(false);
+
+            Messenger.Broadcast(Message.MESSAGE_CLOSE_OPTION_DIALOG, MessengerMode.DONT_REQUIRE_LISTENER);
+        }
+    }
+
+    protected override void OnSelectNegative(IUIObject obj)
+    {
+        base.OnSelectNegative(obj);
+
+        // Skip when this fires during Start before the current volume has been mirrored.
+        if (true == m_initialized)
+        {
+            AudioSystem.Instance.MuteEffect(true);
+
+            Messenger.Broadcast(Message.MESSAGE_CLOSE_OPTION_DIALOG, MessengerMode.DONT_REQUIRE_LISTENER);
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using UnityEngine;
+
+using System.Collections;
+using JsonFx.Json;
+
+public class WUConsumeItemRequest : TorlatraRequest
+{
+	public class Result : Torlatra.Result
+	{
+		public string item_id;
+		public int item_quantity;
+	}
+	
+	public string m_itemId;
+	public int m_count;
+	
+	private Result m_result;
+	public Result result { get { return m_result; } }
+	
+	private const string REQUEST_URL = "store/wu_consume_item.php";
+	
+	private IEnumerator Request()
+	{
+		WWWForm data = new WWWForm();
+		data.AddField("item_id", m_itemId);
+		data.AddField("item_count", m_count);
+		
+		WWW request = _Request (TorlatraConfig.HOST_ADDRESS + REQUEST_URL, data, Torlatra.Instance.Session);
+		yield return request;
+		
+		OnResult (request);
+	}
+	
+	public override bool Request (System.Action<TorlatraRequest> onSuccess, System.Action<string> onFailure)
+	{
+		if(false == base.Request (onSuccess, onFailure))
+			return false;
+		
+		StartCoroutine (Request ());
+		
+		return true;
+	}
+	
+	
+	protected override void OnRequestSuccess(WWW www)
+	{
+		m_result = JsonReader.Deserialize<Result>(www.text);
+		
+		base.OnRequestSuccess(www);
+	}
+}

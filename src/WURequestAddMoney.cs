@@ -1,0 +1,51 @@
+using UnityEngine;
+
+using System.Collections;
+using JsonFx.Json;
+
+public class WURequestAddMoney : TorlatraRequest
+{
+	public class Result : Torlatra.Result
+	{
+		public int updated_coin;
+		public int updated_buck;
+	}
+
+	public string m_type = string.Empty;
+	public int m_value;
+
+	private Result m_result;
+	public Result result { get { return m_result; } }
+
+	private const string REQUEST_URL = "store/wu_add_money.php";
+
+	protected IEnumerator Request()
+	{
+		WWWForm data = new WWWForm();
+		data.AddField("type", m_type);
+		data.AddField("value", m_value);
+
+		WWW request = _Request (TorlatraConfig.HOST_ADDRESS + REQUEST_URL, data, Torlatra.Instance.Session);
+		yield return request;
+
+		OnResult (request);
+	}
+
+	public override bool Request (System.Action<TorlatraRequest> onSuccess, System.Action<string> onFailure)
+	{
+		if(false == base.Request (onSuccess, onFailure))
+			return false;
+		
+		StartCoroutine (Request ());
+
+		return true;
+	}
+
+
+	protected override void OnRequestSuccess(WWW www)
+	{
+		m_result = JsonReader.Deserialize<Result>(www.text);
+
+		base.OnRequestSuccess(www);
+	}
+}

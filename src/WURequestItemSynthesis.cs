@@ -1,0 +1,65 @@
+using UnityEngine;
+
+using System.Collections;
+using JsonFx.Json;
+
+public class WURequestItemSynthesis : TorlatraRequest
+{
+	public class Result : Torlatra.Result
+	{
+		public bool result; 
+		public string result_item_id;
+		public string result_item_ref_id;
+		public int result_item_quantity;
+		public string material_item_id;
+		public int material_item_quantity;
+		public int updated_coin;
+		public int updated_buck;
+	}
+
+	public string m_resultItemRefId;
+	public float m_probability;
+	public string m_materialItemId;
+	public int m_materialItemQuantity;
+	public int m_coin;
+	public int m_buck;
+
+	private Result m_result;
+	public Result result { get { return m_result; } }
+
+	private const string REQUEST_URL = "store/wu_item_synthesis.php";
+
+	private IEnumerator Request()
+	{
+		WWWForm data = new WWWForm();
+		data.AddField("required_item_ref_id", m_resultItemRefId);
+		data.AddField("upgrade_probability", (int)(m_probability * 100.0f));
+		data.AddField("material_item_id", m_materialItemId);
+		data.AddField("material_item_quantity", m_materialItemQuantity);
+		data.AddField("charge_coin", m_coin);
+		data.AddField("charge_buck", m_buck);
+
+		WWW request = _Request (TorlatraConfig.HOST_ADDRESS + REQUEST_URL, data, Torlatra.Instance.Session);
+		yield return request;
+		
+		OnResult (request);
+	}
+
+	public override bool Request (System.Action<TorlatraRequest> onSuccess, System.Action<string> onFailure)
+	{
+		if(false == base.Request (onSuccess, onFailure))
+			return false;
+		
+		StartCoroutine (Request ());
+
+		return true;
+	}
+
+
+	protected override void OnRequestSuccess(WWW www)
+	{
+		m_result = JsonReader.Deserialize<Result>(www.text);
+
+		base.OnRequestSuccess(www);
+	}
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+
+using System.Collections;
+using JsonFx.Json;
+
+public sealed class WURequestVisitInfo : TorlatraRequest
+{
+	public class Result : Torlatra.Result
+	{
+		public int count;
+		public int reward;
+	}
+
+	private Result m_result;
+	public Result result { get { return m_result; } }
+
+	private const string REQUEST_URL = "player/wu_visit_info.php";
+
+	private IEnumerator Request()
+	{
+		yield return new WaitForSeconds(1f);
+
+		WWWForm data = new WWWForm();
+
+		WWW request = _Request (TorlatraConfig.HOST_ADDRESS + REQUEST_URL, data, Torlatra.Instance.Session);
+		yield return request;
+		
+		OnResult (request);
+	}
+
+	public override bool Request (System.Action<TorlatraRequest> onSuccess, System.Action<string> onFailure)
+	{
+		if(false == base.Request (onSuccess, onFailure))
+			return false;
+		
+		StartCoroutine (Request ());
+
+		return true;
+	}
+
+
+	protected override void OnRequestSuccess(WWW www)
+	{
+		m_result = JsonReader.Deserialize<Result>(www.text);
+
+		base.OnRequestSuccess(www);
+	}
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+using System.Collections;
+
+public class WUUpdateEquipments : TorlatraRequest
+{
+	private const string REQUEST_URL = "player/wu_update_equipments.php";
+
+	private IEnumerator Request()
+	{
+		WWWForm data = new WWWForm();
+		
+		Torlatra.Instance.User.SetDataFieldsWithEquipments( ref data );
+
+		WWW request = _Request (TorlatraConfig.HOST_ADDRESS + REQUEST_URL, data, Torlatra.Instance.Session);
+		yield return request;
+		
+		OnResult (request);
+	}
+	
+	public override bool Request (System.Action<TorlatraRequest> onSuccess, System.Action<string> onFailure)
+	{
+		if(false == base.Request (onSuccess, onFailure))
+			return false;
+		
+		StartCoroutine (Request ());
+		
+		return true;
+	}
+}
