@@ -30,8 +30,9 @@ static class Program
 		Engine.HttpProxy = server.ProxyAddress;
 		Phone.Device.AccountEmail = Environment.GetEnvironmentVariable("GAME_EMAIL") ?? "player@example.com";
 		Phone.Device.AccountPassword = Environment.GetEnvironmentVariable("GAME_PASSWORD") ?? "secret";
-		Phone.Device.AccountName = Environment.GetEnvironmentVariable("GAME_NAME") ?? "Player";
-		Phone.Device.Social = new Phone.SocialAccount { Id = "social-1", Name = "Player", FriendIds = new[] { "fb-20001", "tw-30001" } };
+		Phone.Device.Social = new Phone.SocialAccount { Id = "social-1", Name = Environment.GetEnvironmentVariable("GAME_NAME") ?? "Player", FriendIds = new[] { "fb-20001", "tw-30001" } };
+		Phone.Device.AppHasExpansionFile = Environment.GetEnvironmentVariable("GAME_EXPANSION_FILE") == "1";
+		if (Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1") Engine.InternetReachability = NetworkReachability.NotReachable;
 
 		Engine.LoadScene(scene);
 		Console.WriteLine("scene " + Engine.CurrentScene + " (commands: wait S, tap NAME, stick left|right X Y S, key NAME, show, quit)");
@@ -100,7 +101,7 @@ static class Program
 	{
 		foreach (TextMesh mesh in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)))
 		{
-			if (mesh.text != name || !OnScreen(mesh.gameObject)) continue;
+			if (Plain(mesh.text) != name || !OnScreen(mesh.gameObject)) continue;
 			foreach (Camera camera in UnityEngine.Object.FindObjectsOfType(typeof(Camera)))
 			{
 				if (!camera.enabled || (camera.cullingMask & (1 << mesh.gameObject.layer)) == 0) continue;
@@ -112,6 +113,12 @@ static class Program
 			}
 		}
 		return false;
+	}
+
+	// A TextMesh's text as the screen shows it: rich-text tags stripped, lines joined.
+	static string Plain(string text)
+	{
+		return Regex.Replace(text, "</?(color|b|i|size)(=[^>]*)?>", "", RegexOptions.IgnoreCase).Replace("\n", " / ");
 	}
 
 	static bool Queue(string label)
@@ -166,7 +173,7 @@ static class Program
 		text.Append("open: " + string.Join(", ", open) + "\n");
 		foreach (TextMesh mesh in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)))
 			if (OnScreen(mesh.gameObject) && !string.IsNullOrEmpty(mesh.text) && (mesh.renderer == null || mesh.renderer.enabled))
-				text.Append("  \"" + Regex.Replace(mesh.text, "</?(color|b|i|size)(=[^>]*)?>", "", RegexOptions.IgnoreCase).Replace("\n", " / ") + "\"  (" + EZGUIHost.PathOf(mesh.gameObject) + ")\n");
+				text.Append("  \"" + Plain(mesh.text) + "\"  (" + EZGUIHost.PathOf(mesh.gameObject) + ")\n");
 		foreach (SpriteText sprite in UnityEngine.Object.FindObjectsOfType(typeof(SpriteText)))
 			if (OnScreen(sprite.gameObject) && !string.IsNullOrEmpty(sprite.Text))
 				text.Append("  \"" + sprite.Text.Replace("\n", " / ") + "\"  (" + EZGUIHost.PathOf(sprite.gameObject) + ")\n");

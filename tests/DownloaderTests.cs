@@ -1,4 +1,4 @@
-// Job 19: PREPARE's content checker (Downloader) when the phone reports an expansion file: it
+// Job 19: PREPARE's content checker (Downloader) when the app ships an expansion file: it
 // checks the expansion folder, has the phone fetch a missing main file, loads it, and a tap on
 // TAP TO START goes on to INTRO.
 using UnityEngine;
@@ -26,10 +26,8 @@ public class DownloaderTests : GameTest
 	[Fact]
 	public void AMissingMainFileIsFetchedAndLoadedThenATapGoesToIntro()
 	{
-		Phone.Device.ExpansionFilePresent = true;
+		Phone.Device.AppHasExpansionFile = true;
 		RunUntilChecker();
-		// The store has not delivered the file by the time the checker looks.
-		Phone.Device.ExpansionFilePresent = false;
 		RunUntil(() => Log.Contains("Log: LOADING COMPLETED FROM OBB"), 5, "the main file loaded");
 		Assert.Contains("GooglePlayDownloader.FetchOBB()", Phone.Device.Calls);
 		Assert.True(Phone.Device.ExpansionFilePresent);
@@ -45,6 +43,7 @@ public class DownloaderTests : GameTest
 	[Fact]
 	public void APresentMainFileLoadsWithoutFetchingAndTheBackKeyQuits()
 	{
+		Phone.Device.AppHasExpansionFile = true;
 		Phone.Device.ExpansionFilePresent = true;
 		RunUntilChecker();
 		RunUntil(() => "TAP TO START" == Prompt, 5, "the tap prompt");

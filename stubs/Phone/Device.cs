@@ -1,7 +1,7 @@
 // Stand-in for the phone: the Android activity behind com.unity3d.player.UnityPlayer.currentActivity, a
 // plain device answering every Java method the game's Android plugin manager calls (public instance methods
 // named as in Java). It reports its facts, answers as a clean device of the Korean carrier build (not RNTS)
-// with no expansion file, and answers its native dialogs as a player who agrees, with the account the host
+// with an expansion file only when the host says the app ships one, and answers its native dialogs as a player who agrees, with the account the host
 // sets. What the native side sends back goes by message to the object named "MELDATOPlugin" on a later
 // frame, as UnitySendMessage does. The public statics are the host's settings and the record of what the
 // phone was asked (stand-in only).
@@ -49,6 +49,9 @@ namespace Phone
 		public static int TapjoyPoints;
 		// The app store; its Buy answers every purchase (unpaid unless a test puts another store here).
 		public static Store Store;
+
+		// Whether the app ships an expansion file at all, downloaded yet or not.
+		public static bool AppHasExpansionFile;
 
 		// Whether the main expansion file (OBB) lies in the expansion folder; setting it places or removes one.
 		public static bool ExpansionFilePresent
@@ -98,6 +101,7 @@ namespace Phone
 			VersionName = "1.00.00";
 			VersionCode = 1;
 			KakaoInstalled = true;
+			AppHasExpansionFile = false;
 			TnKAdCount = 3;
 			TnKPoints = 0;
 			TapjoyPoints = 0;
@@ -242,7 +246,7 @@ namespace Phone
 
 		public bool availableExtensionFile()
 		{
-			return ExpansionFilePresent;
+			return AppHasExpansionFile;
 		}
 
 		public void showProgressDialog()

@@ -31,6 +31,7 @@ public class GooglePlayDownloader
 	public static void FetchOBB()
 	{
 		Device.Record("GooglePlayDownloader.FetchOBB");
+		Debug.Log("download service: " + Device.MainOBBName);
 		Device.ExpansionFilePresent = true;
 		Device.LeaveApp();
 	}
