@@ -2,7 +2,7 @@
 // points the engine's WWW at it, keeps the phone's saved data in .example-data (--reset starts
 // afresh), loads the first scene (PREPARE, or the one named on the command line) and runs frames,
 // reading one command a line:
-//   wait SECONDS | tap NAME | stick left|right X Y SECONDS | key NAME | show | quit
+//   wait SECONDS | tap NAME | stick left|right X Y SECONDS | key NAME | scroll LIST POSITION | show | quit
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -31,11 +31,12 @@ static class Program
 		Phone.Device.AccountEmail = Environment.GetEnvironmentVariable("GAME_EMAIL") ?? "player@example.com";
 		Phone.Device.AccountPassword = Environment.GetEnvironmentVariable("GAME_PASSWORD") ?? "secret";
 		Phone.Device.Social = new Phone.SocialAccount { Id = "social-1", Name = Environment.GetEnvironmentVariable("GAME_NAME") ?? "Player", FriendIds = new[] { "fb-20001", "tw-30001" } };
+		Phone.Device.TnKOfferPoints = int.Parse(Environment.GetEnvironmentVariable("GAME_AD_OFFER_POINTS") ?? "30");
 		Phone.Device.AppHasExpansionFile = Environment.GetEnvironmentVariable("GAME_EXPANSION_FILE") == "1";
 		if (Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1") Engine.InternetReachability = NetworkReachability.NotReachable;
 
 		Engine.LoadScene(scene);
-		Console.WriteLine("scene " + Engine.CurrentScene + " (commands: wait S, tap NAME, stick left|right X Y S, key NAME, show, quit)");
+		Console.WriteLine("scene " + Engine.CurrentScene + " (commands: wait S, tap NAME, stick left|right X Y S, key NAME, scroll LIST P, show, quit)");
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -74,13 +75,16 @@ static class Program
 			Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
 			Engine.Frame();
 			break;
+		case "scroll":
+			Scroll(words[1], float.Parse(words[2]));
+			break;
 		case "show":
 			Show();
 			break;
 		case "quit":
 			return false;
 		default:
-			Console.WriteLine("? wait SECONDS | tap NAME | stick left|right X Y SECONDS | key NAME | show | quit");
+			Console.WriteLine("? wait SECONDS | tap NAME | stick left|right X Y SECONDS | key NAME | scroll LIST POSITION | show | quit");
 			break;
 		}
 		return true;
@@ -147,6 +151,14 @@ static class Program
 		Engine.Frame();
 	}
 
+	// Drags the list of that name on screen to a position from 0 (the first row) to 1 (the last row).
+	static void Scroll(string name, float position)
+	{
+		foreach (UIScrollList list in UnityEngine.Object.FindObjectsOfType(typeof(UIScrollList)))
+			if (list.name == name && OnScreen(list.gameObject)) { list.ScrollPosition = position; Engine.Frame(); return; }
+		Console.WriteLine("no list '" + name + "' to scroll");
+	}
+
 	// Whether an enabled camera that draws the object's layer has it in view (dialogs wait off-screen).
 	static bool OnScreen(GameObject go)
 	{
@@ -181,6 +193,12 @@ static class Program
 		foreach (exSprite sprite in UnityEngine.Object.FindObjectsOfType(typeof(exSprite)))
 			if (sprite.enabled && OnScreen(sprite.gameObject)) sprites.Add(sprite.name);
 		if (sprites.Count > 0) text.Append("sprites: " + string.Join(", ", sprites) + "\n");
+		foreach (UIScrollList list in UnityEngine.Object.FindObjectsOfType(typeof(UIScrollList)))
+			if (OnScreen(list.gameObject)) text.Append("list " + list.name + ": " + list.Count + " rows, at " + list.ScrollPosition.ToString("0.##") + "\n");
+		foreach (AudioMusic music in UnityEngine.Object.FindObjectsOfType(typeof(AudioMusic)))
+			if (music.m_audioSource.isPlaying) text.Append("music: " + music.m_audioSource.clip.name + " volume " + music.m_audioSource.volume.ToString("0.##") + (music.m_audioSource.mute ? " muted" : "") + "\n");
+		if (Engine.EffectsPlayed.Count > 0) text.Append("effects since the last show: " + string.Join(", ", Engine.EffectsPlayed) + "\n");
+		Engine.EffectsPlayed.Clear();
 		if (LocalPlayer.Instance != null && Camera.main != null)
 		{
 			// What fights on screen, as offsets from the hero in screen pixels (the right stick aims so).
@@ -203,7 +221,7 @@ static class Program
 		{
 			if (!OnScreen(control.gameObject)) continue;
 			seen[control.name] = seen.TryGetValue(control.name, out int count) ? count + 1 : 1;
-			controls.Add(control.name + (seen[control.name] > 1 ? "#" + seen[control.name] : "") + (control.controlIsEnabled ? "" : " (disabled)"));
+			controls.Add(control.name + (seen[control.name] > 1 ? "#" + seen[control.name] : "") + (control is UIProgressBar bar ? " " + Mathf.RoundToInt(bar.Value * 100) + "%" : "") + (control.controlIsEnabled ? "" : " (disabled)"));
 		}
 		text.Append("controls: " + string.Join(", ", controls));
 		Console.WriteLine(text.ToString());

@@ -352,7 +352,7 @@ public class SimpleItemInfoDialog : Dialog
 				if (LocalPlayerInfo.Instance.UseItem(m_item, LocalPlayer.Instance) == true)
 				{
 					// Closes the dialog only after the server consumption callback returns.
-					Torlatra.Instance.ConsumeItem(m_item.id, 1, delegate() { Close(); }, null);
+					Torlatra.Instance.ConsumeItem(m_item.id, 1, delegate() { Messenger.Broadcast(Message.MESSAGE_LOCALPLAYER_UPDATE_TACTICS, MessengerMode.DONT_REQUIRE_LISTENER); Close(); }, null);
 				}
 			}
 			else

@@ -12,8 +12,8 @@ public class AdsAndPayTests : LobbyTest
 		Assert.Contains("showTnKFeaturedAd()", Phone.Device.Calls);
 		int bucks = Me.archive.buck, coins = Me.archive.coin;
 
-		// The player earns 30 points on the ad list; back in the game they become bucks.
-		Phone.Device.TnKPoints = 30;
+		// The player completes an offer of 30 points on the ad list; back in the game they become bucks.
+		Phone.Device.TnKOfferPoints = 30;
 		TapWhenReady("TNK");
 		RunUntil(() => SystemConfirmDialog.Instance != null, 5, "the ad points exchanged");
 		Assert.Equal(bucks + 30, Me.archive.buck);

@@ -79,6 +79,7 @@ public class LobbyTests : LobbyTest
 			Assert.Equal(panel, ((SituationRoom)Scene.CurInstance).m_panelManager.CurrentPanel.name);
 			Assert.Equal(1, ((SituationRoom)Scene.CurInstance).m_panelList.Count(p => p.gameObject.activeSelf));
 		}
+		Assert.Equal(3, UnityEngine.Object.FindObjectsOfType(typeof(GUIAreaInfo)).Length);
 
 		Tap("GENDER");
 		RunUntil(() => Me.archive.gender == "FEMALE", 2, "gender on the server");

@@ -55,4 +55,16 @@ public class SoundTests : GameTest
 		Assert.Equal(0.5f, music.volume);
 		Assert.Equal(0.5f, PlayerPrefs.GetFloat("MUSIC_VOLUME"));
 	}
+
+	[Fact]
+	public void TheHudButtonsAndTheConversationPlayTheirEffectsAtTheEffectVolume()
+	{
+		SignIn();
+		Assert.Equal("TUTORIAL", Engine.CurrentScene);
+		RunUntil(() => Engine.EffectsPlayed.Contains("conversation 0.75"), 5, "the conversation's effect");
+		Tap("WEAPON_CHANGE");
+		Tap("RELOAD");
+		Assert.Contains("weapon_change 0.75", Engine.EffectsPlayed);
+		Assert.Contains("weapon_reload 0.75", Engine.EffectsPlayed);
+	}
 }

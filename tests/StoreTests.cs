@@ -229,6 +229,7 @@ public class TacticsTests : StoreTest
 		RunUntil(() => "3" == Text("SIMPLE_ITEM_INFO_DIALOG(Clone)/QUANTITY"), 3, "the medkits are bought in the mission");
 		TapWhenReady("INFO_USE");
 		RunUntil(() => 2 == Owned("TA000001").quantity && !Shown<SimpleItemInfoDialog>(), 3, "a medkit is used and the server counts it");
+		Assert.Equal("2", medkit.m_quantityText.Text);
 		Assert.Equal(2400, Me.archive.coin);
 	}
 

@@ -42,9 +42,11 @@ namespace Phone
 		public static string VersionName;
 		public static int VersionCode;
 		public static bool KakaoInstalled;
-		// TnK: ads on offer (0: none available) and points earned, withdrawn all at once.
+		// TnK: ads on offer (0: none available), points earned (withdrawn all at once), and the points of
+		// the offer the player completes on the ad list.
 		public static int TnKAdCount;
 		public static int TnKPoints;
+		public static int TnKOfferPoints;
 		// Tapjoy points held by the player's Tapjoy account.
 		public static int TapjoyPoints;
 		// The app store; its Buy answers every purchase (unpaid unless a test puts another store here).
@@ -104,6 +106,7 @@ namespace Phone
 			AppHasExpansionFile = false;
 			TnKAdCount = 3;
 			TnKPoints = 0;
+			TnKOfferPoints = 0;
 			TapjoyPoints = 0;
 			Store = new Store();
 			Calls.Clear();
@@ -390,11 +393,14 @@ namespace Phone
 
 		public void showTnKFeaturedAd()
 		{
+			Debug.Log("featured ad shown");
 		}
 
-		// Opens the offer wall; the player looks and comes back.
+		// Opens the offer wall; the player completes an offer worth TnKOfferPoints and comes back.
 		public bool showTnkAdList()
 		{
+			Debug.Log("ad list: an offer of " + TnKOfferPoints + " points completed");
+			TnKPoints += TnKOfferPoints;
 			LeaveApp();
 			return true;
 		}
@@ -403,6 +409,7 @@ namespace Phone
 		{
 			int points = TnKPoints;
 			TnKPoints = 0;
+			TnKOfferPoints = 0;
 			Send("OnWithdrawTnKPoints", points.ToString(CultureInfo.InvariantCulture));
 		}
 	}

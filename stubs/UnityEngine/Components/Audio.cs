@@ -4,10 +4,12 @@
 // times |pitch| (audio ignores Time.timeScale, as in Unity); a clip that is not looped stops at its
 // length, a looped one wraps. Disabling the source or deactivating its object stops it. playOnAwake
 // plays the clip when the source becomes enabled and active. PlayOneShot and PlayClipAtPoint leave no
-// state (isPlaying only follows Play, as in Unity).
+// state (isPlaying only follows Play, as in Unity); they and Play of a clip that is not looped go to the
+// host's record, Engine.EffectsPlayed.
 // Layouts set: AudioSource clip, loop, volume, pitch, mute, playOnAwake, minDistance, maxDistance,
 // rolloffMode; AudioClip name, length.
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace UnityEngine
 {
@@ -60,6 +62,7 @@ namespace UnityEngine
 			if(m_audioClip == null || !enabled || !gameObject.activeInHierarchy) return;
 			m_playing = true;
 			s_playing.Add(this);
+			if(!m_Loop) Played(m_audioClip, m_Volume, m_Mute);
 		}
 		public void Stop()
 		{
@@ -69,10 +72,15 @@ namespace UnityEngine
 		}
 		public void Pause() { if(m_playing) m_paused = true; }
 
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
+		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { Played(clip, m_Volume * volumeScale, m_Mute); }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { Played(clip, volume, false); }
+
+		static void Played(AudioClip clip, float volume, bool mute)
+		{
+			if(clip != null) Engine.EffectsPlayed.Add(clip.name + " " + volume.ToString("0.##", CultureInfo.InvariantCulture) + (mute ? " muted" : ""));
+		}
 
 		// ---- the frame step
 
@@ -84,6 +92,7 @@ namespace UnityEngine
 			s_playing = new HashSet<AudioSource>();
 			s_live = new HashSet<AudioSource>();
 			AudioListener.volume = 1f;
+			Engine.EffectsPlayed.Clear();
 		}
 
 		internal static void Step(float dt)

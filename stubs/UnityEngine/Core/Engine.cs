@@ -2,6 +2,7 @@
 // test uses to drive the engine stand-in: where the project and the saved data are, the HTTP
 // proxy for WWW, scene loading, running frames, the input queue, the log, and Reset.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -59,6 +60,9 @@ namespace UnityEngine
 		public static void ApplicationPause(bool paused) { EngineCore.SendToAll("OnApplicationPause", paused, true); }
 
 		public static void Reset() { EngineCore.Reset(); }
+
+		// The effects played (PlayOneShot, PlayClipAtPoint, Play of a clip not looped), oldest first, as "clip volume" (and " muted"); the host clears it.
+		public static readonly List<string> EffectsPlayed = new List<string>();
 
 		public static event Action<LogType, string> LogMessage;
 		public static bool LogToConsole { get; set; } = true;
