@@ -2,7 +2,8 @@
 // points the engine's WWW at it, keeps the phone's saved data in .example-data (--reset starts
 // afresh), loads the first scene (PREPARE, or the one named on the command line) and runs frames,
 // reading one command a line:
-//   wait SECONDS | tap NAME | stick left|right X Y SECONDS | key NAME | scroll LIST POSITION | show | quit
+//   wait SECONDS | tap NAME | stick left|right X Y SECONDS | key NAME [SECONDS] | axis NAME VALUE
+//   | scroll LIST POSITION | show | quit
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -36,7 +37,7 @@ static class Program
 		if (Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1") Engine.InternetReachability = NetworkReachability.NotReachable;
 
 		Engine.LoadScene(scene);
-		Console.WriteLine("scene " + Engine.CurrentScene + " (commands: wait S, tap NAME, stick left|right X Y S, key NAME, scroll LIST P, show, quit)");
+		Console.WriteLine("scene " + Engine.CurrentScene + " (commands: wait S, tap NAME, stick left|right X Y S, key NAME [S], axis NAME V, scroll LIST P, show, quit)");
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -72,8 +73,15 @@ static class Program
 			Stick(words[1], float.Parse(words[2]), float.Parse(words[3]), float.Parse(words[4]));
 			break;
 		case "key":
-			Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
-			Engine.Frame();
+			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
+			for (int frame = 0; frame < (words.Length > 2 ? float.Parse(words[2]) * 30 : 1); frame++)
+			{
+				Engine.PressKey(key);
+				Engine.Frame();
+			}
+			break;
+		case "axis":
+			Engine.SetAxis(string.Join(" ", words, 1, words.Length - 2), float.Parse(words[words.Length - 1]));
 			break;
 		case "scroll":
 			Scroll(words[1], float.Parse(words[2]));
@@ -84,7 +92,7 @@ static class Program
 		case "quit":
 			return false;
 		default:
-			Console.WriteLine("? wait SECONDS | tap NAME | stick left|right X Y SECONDS | key NAME | scroll LIST POSITION | show | quit");
+			Console.WriteLine("? wait SECONDS | tap NAME | stick left|right X Y SECONDS | key NAME [SECONDS] | axis NAME VALUE | scroll LIST POSITION | show | quit");
 			break;
 		}
 		return true;
@@ -199,15 +207,19 @@ static class Program
 			if (music.m_audioSource.isPlaying) text.Append("music: " + music.m_audioSource.clip.name + " volume " + music.m_audioSource.volume.ToString("0.##") + (music.m_audioSource.mute ? " muted" : "") + "\n");
 		if (Engine.EffectsPlayed.Count > 0) text.Append("effects since the last show: " + string.Join(", ", Engine.EffectsPlayed) + "\n");
 		Engine.EffectsPlayed.Clear();
+		if (Phone.Device.ProgressShown) text.Append("the phone shows its progress dialog\n");
+		if (Camera.main != null) text.Append("main camera at " + Camera.main.transform.position + " looking " + Camera.main.transform.forward + "\n");
 		if (LocalPlayer.Instance != null && Camera.main != null)
 		{
-			// What fights on screen, as offsets from the hero in screen pixels (the right stick aims so).
+			// What fights in the main camera's view, as offsets from the hero in screen pixels (the right stick aims so).
 			Vector3 hero = Camera.main.WorldToScreenPoint(LocalPlayer.Instance.transform.position);
 			List<string> creatures = new List<string>();
 			foreach (MonoBehaviour thing in UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
 			{
 				Creature creature = thing as Creature;
-				if (thing == LocalPlayer.Instance || !(thing is MissionItem || thing is DropItem || null != creature && creature.IsLive()) || !OnScreen(thing.gameObject)) continue;
+				Vector3 view = Camera.main.WorldToViewportPoint(thing.transform.position);
+				if (thing == LocalPlayer.Instance || !(thing is MissionItem || thing is DropItem || null != creature && creature.IsLive()) || !thing.gameObject.activeInHierarchy
+					|| view.z <= 0f || view.x < 0f || view.x > 1f || view.y < 0f || view.y > 1f) continue;
 				Vector3 at = Camera.main.WorldToScreenPoint(thing.transform.position) - hero;
 				creatures.Add(thing.name.Replace("(Clone)", "") + " (" + (int)at.x + ", " + (int)at.y + ")" + (null != creature ? " HP " + creature.CurHealthPoint : ""));
 			}
