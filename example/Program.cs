@@ -148,14 +148,12 @@ static class Program
 		int finger = side == "left" ? 1 : 2;
 		Vector2 start = new Vector2(side == "left" ? Screen.width * 0.25f : Screen.width * 0.75f, Screen.height * 0.3f);
 		Vector2 held = start + new Vector2(x, y).normalized * Mathf.Min(1f, new Vector2(x, y).magnitude) * stick.m_boundaryRadius;
-		Engine.Touch(finger, start, TouchPhase.Began);
-		Engine.Frame();
-		for (int frame = 0; frame < seconds * 30; frame++)
+		for (int frame = 0; frame <= seconds * 30; frame++)
 		{
-			Engine.Touch(finger, held, TouchPhase.Moved);
+			Engine.Hold(finger, start, held);
 			Engine.Frame();
 		}
-		Engine.Touch(finger, held, TouchPhase.Ended);
+		Engine.Hold(finger, start, null);
 		Engine.Frame();
 	}
 

@@ -2,10 +2,10 @@ using UnityEngine;
 
 /// <summary>
 /// A vehicle the local player can board. Walking into its trigger brings up the control bar with
-/// the board and alight buttons; walking out takes it away. The driver sits at m_seat. Each fixed
-/// step the driver's input, passed on by Human, moves the vehicle at m_speed and turns it towards
-/// the facing direction (the movement direction when there is none), and the driver's attack
-/// switches the mounted weapons on and off. A driver who dies is put out.
+/// the board and alight buttons. The driver sits at m_seat. Each fixed step the driver's input,
+/// passed on by Human, moves the vehicle at m_speed and turns it towards the facing direction (the
+/// movement direction when there is none), and the driver's attack switches the mounted weapons on
+/// and off.
 /// </summary>
 public class Vehicle : MonoBehaviour
 {
@@ -58,27 +58,10 @@ public class Vehicle : MonoBehaviour
 		m_controlBar.Activate();
 	}
 
-	void OnTriggerExit(Collider other)
-	{
-		// The driver rides inside the trigger, so only a player walking away closes the bar.
-		if (null == m_controlBar || null != m_driver)
-			return;
-
-		if (null != other.GetComponent<LocalPlayer>())
-			CloseControlBar();
-	}
-
 	protected virtual void FixedUpdate()
 	{
 		if (null == m_driver)
 			return;
-
-		if (!m_driver.IsLive())
-		{
-			SetDriver(null);
-			CloseControlBar();
-			return;
-		}
 
 		float deltaTime = Time.deltaTime;
 		Vector3 movement = m_movementDirection;
@@ -148,14 +131,5 @@ public class Vehicle : MonoBehaviour
 	{
 		m_driver.m_transform.position = m_seat.position;
 		m_driver.m_transform.rotation = m_seat.rotation;
-	}
-
-	private void CloseControlBar()
-	{
-		if (null != m_controlBar)
-		{
-			m_controlBar.Inactivate();
-			m_controlBar = null;
-		}
 	}
 }

@@ -29,16 +29,14 @@ public class PlayTests : GameTest
 	void Stick(bool left, float x, float y, float seconds)
 	{
 		Vector2 start = new Vector2(Screen.width * (left ? 0.25f : 0.75f), Screen.height * 0.3f);
-		Vector2 held = start + new Vector2(x, y) * 74;
+		VirtualPadStick stick = left ? (VirtualPadStick)UnityEngine.Object.FindObjectOfType<VirtualPadLeftStick>() : UnityEngine.Object.FindObjectOfType<VirtualPadRightStick>();
 		int finger = left ? 1 : 2;
-		Engine.Touch(finger, start, TouchPhase.Began);
-		Engine.Frame();
-		for (int frame = 0; frame < seconds * 30; frame++)
+		for (int frame = 0; frame <= seconds * 30; frame++)
 		{
-			Engine.Touch(finger, held, TouchPhase.Moved);
+			Engine.Hold(finger, start, start + new Vector2(x, y) * stick.m_boundaryRadius);
 			Engine.Frame();
 		}
-		Engine.Touch(finger, held, TouchPhase.Ended);
+		Engine.Hold(finger, start, null);
 		Engine.Frame();
 	}
 

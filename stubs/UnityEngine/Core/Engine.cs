@@ -77,6 +77,9 @@ namespace UnityEngine
 
 		// Input queue: each frame takes one queued event per finger; a finger held in between is Stationary.
 		public static void Touch(int fingerId, Vector2 position, TouchPhase phase) { Input.Queue(fingerId, position, phase); }
+		// One frame of a finger held on the screen: put down at `down` the first time, then moved to `at`;
+		// a null `at` lifts it.
+		public static void Hold(int fingerId, Vector2 down, Vector2? at) { Input.Hold(fingerId, down, at); }
 		public static void PressKey(KeyCode key) { Input.QueueKey(key); }
 		public static void SetAxis(string name, float value) { Input.SetAxis(name, value); }
 	}

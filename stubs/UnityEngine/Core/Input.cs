@@ -45,6 +45,13 @@ namespace UnityEngine
 		{
 			s_queue.Add(new Touch { m_fingerId = fingerId, m_position = position, m_phase = phase, m_tapCount = 1 });
 		}
+		internal static void Hold(int fingerId, Vector2 down, Vector2? at)
+		{
+			Vector2 last;
+			bool held = s_fingers.TryGetValue(fingerId, out last);
+			if(at == null) { if(held) Queue(fingerId, last, TouchPhase.Ended); }
+			else Queue(fingerId, held ? at.Value : down, held ? TouchPhase.Moved : TouchPhase.Began);
+		}
 		internal static void QueueKey(KeyCode key) { s_pending.Add(key); }
 		internal static void SetAxis(string name, float value) { s_axes[name] = value; }
 
