@@ -13,7 +13,6 @@ public delegate void EZValueChangedDelegate(IUIObject obj);
 
 public interface IUIObject
 {
-	GameObject gameObject { get; }
 }
 
 [RequireComponent(typeof(MeshRenderer))]
@@ -28,8 +27,6 @@ public abstract class AutoSpriteControlBase : MonoBehaviour, IUIObject
 	[SerializeField] protected bool m_controlIsEnabled = true;
 	protected EZValueChangedDelegate changeDelegate;
 	bool m_started;
-
-	public string Text { get { return text; } set { text = value ?? ""; } }
 
 	// Before Start the value is only kept; Start shows it.
 	public bool controlIsEnabled
@@ -53,7 +50,6 @@ public abstract class AutoSpriteControlBase : MonoBehaviour, IUIObject
 
 	public void SetValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate = del; }
 	public void AddValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate += del; }
-	public void RemoveValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate -= del; }
 
 	// Sizes are kept in world units and nothing is drawn, so there is no pixel size to recompute.
 	public void UpdateCamera() { }

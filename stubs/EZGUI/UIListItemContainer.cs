@@ -1,6 +1,6 @@
 // Stand-in for the EZ GUI package: IUIListObject (an item of a UIScrollList: its object, its
 // index in the list, the list holding it) and UIListItemContainer, an item made of the controls
-// under it (ScanChildren collects them; Start scans once).
+// under it (nothing is kept of them, so ScanChildren, which Start calls, has nothing to do).
 using UnityEngine;
 
 public interface IUIListObject
@@ -15,19 +15,12 @@ public class UIListItemContainer : MonoBehaviour, IUIListObject
 {
 	protected int index;
 	UIScrollList m_list;
-	AutoSpriteControlBase[] m_controls = new AutoSpriteControlBase[0];
 
 	public int Index { get { return index; } set { index = value; } }
 	public UIScrollList GetScrollList() { return m_list; }
 	public void SetList(UIScrollList list) { m_list = list; }
 
-	// The controls this item is made of, as of the last scan.
-	internal AutoSpriteControlBase[] Controls { get { return m_controls; } }
-
-	public void ScanChildren()
-	{
-		m_controls = GetComponentsInChildren<AutoSpriteControlBase>(true);
-	}
+	public void ScanChildren() { }
 
 	protected virtual void Awake() { }
 

@@ -30,17 +30,4 @@ public class UIPanelManager : MonoBehaviour
 		m_current = panel;
 		if(panel != null) panel.BringIn();
 	}
-
-	public void BringIn(string panelName)
-	{
-		foreach(Transform child in transform)
-		{
-			UIPanelBase p = child.GetComponent<UIPanelBase>();
-			if(p != null && p.name == panelName)
-			{
-				BringIn(p);
-				return;
-			}
-		}
-	}
 }

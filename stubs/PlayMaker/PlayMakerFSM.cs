@@ -42,8 +42,6 @@ public class PlayMakerFSM : MonoBehaviour
 	Fsm m_fsm;
 	bool m_running;
 
-	public string FsmName { get { return fsmName; } }
-	public Fsm Fsm { get { return m_fsm; } }
 	public string ActiveStateName { get { return m_fsm != null ? m_fsm.ActiveStateName : null; } }
 
 	public void SendEvent(string eventName)

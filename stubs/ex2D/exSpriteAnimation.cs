@@ -1,6 +1,6 @@
 // Stand-in for the ex2D package: exSpriteAnimClip (a sprite animation clip asset: name, length in
-// seconds) and exSpriteAnimation (plays one of its clips by name: IsPlaying until the clip's
-// length has passed in game time, or Stop).
+// seconds) and exSpriteAnimation (plays one of its clips by name until the clip's length has passed
+// in game time).
 // Layouts set: exSpriteAnimation.animations (exSpriteAnimClip items with name and length).
 using System.Collections.Generic;
 using UnityEngine;
@@ -25,12 +25,6 @@ public class exSpriteAnimation : MonoBehaviour
 		m_time = 0f;
 		if(m_playing == null) Debug.LogWarning("exSpriteAnimation: no clip named " + name + " on " + gameObject.name);
 	}
-
-	public void Stop() { m_playing = null; }
-
-	public bool IsPlaying() { return m_playing != null; }
-
-	public bool IsPlaying(string name) { return m_playing != null && m_playing.name == name; }
 
 	void Update()
 	{

@@ -6,7 +6,7 @@
 // crossed (each loop too) are sent by name to the Animation's object with SendMessage, the argument
 // picked by the receiving method's parameter (string, float, int, Object or AnimationEvent).
 // playAutomatically plays `clip` when the Animation becomes enabled and active with nothing playing.
-// CrossFade and Blend act at once (no fading).
+// CrossFade acts at once (no fading).
 // Layouts set: Animation clip (a name in clips stands for that clip), clips (AnimationClip[]: the
 // named states), playAutomatically, wrapMode; AnimationClip name, length, wrapMode, frameRate, events (AnimationEvent[] with time,
 // functionName, stringParameter, floatParameter, intParameter, objectReferenceParameter).
@@ -38,13 +38,6 @@ namespace UnityEngine
 		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
 		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
-
-		public void AddEvent(AnimationEvent evt)
-		{
-			List<AnimationEvent> list = new List<AnimationEvent>(events ?? new AnimationEvent[0]);
-			list.Add(evt);
-			events = list.ToArray();
-		}
 	}
 
 	public sealed class AnimationState
@@ -68,11 +61,6 @@ namespace UnityEngine
 		public WrapMode wrapMode { get; set; }
 		public AnimationBlendMode blendMode { get; set; }
 		public float length { get { return clip != null ? clip.length : 0f; } }
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
 
 		// Enabling a state makes it play from its current time.
 		public bool enabled
@@ -82,7 +70,6 @@ namespace UnityEngine
 		}
 
 		// Bones are not animated here, so mixing transforms change nothing that can be read back.
-		public void AddMixingTransform(Transform mix) { }
 		public void AddMixingTransform(Transform mix, bool recursive) { }
 
 		internal WrapMode Mode
@@ -215,18 +202,7 @@ namespace UnityEngine
 		}
 
 		public void CrossFade(string animation) { CrossFade(animation, 0.3f, PlayMode.StopSameLayer); }
-		public void CrossFade(string animation, float fadeLength) { CrossFade(animation, fadeLength, PlayMode.StopSameLayer); }
 		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-
-		public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
-		public void Blend(string animation, float targetWeight, float fadeLength)
-		{
-			AnimationState state = this[animation];
-			if(state == null) return;
-			state.enabled = true;
-			state.weight = targetWeight;
-		}
 
 		public void Stop() { foreach(AnimationState s in States) s.Stop(); }
 		public void Stop(string name)
@@ -235,7 +211,6 @@ namespace UnityEngine
 			if(s != null) s.Stop();
 		}
 
-		public void Rewind() { foreach(AnimationState s in States) Rewind(s); }
 		public void Rewind(string name)
 		{
 			AnimationState s = this[name];
@@ -253,8 +228,7 @@ namespace UnityEngine
 			return s != null && s.m_enabled;
 		}
 
-		// No poses are computed, so sampling and layer syncing leave nothing to read back.
-		public void Sample() { }
+		// No poses are computed, so layer syncing leaves nothing to read back.
 		public void SyncLayer(int layer) { }
 
 		// ---- the frame step

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.AudioSource, AudioClip, AudioListener,
-// AudioRolloffMode): silent playback state. Play() plays `clip` from the start (or resumes after
-// Pause); each frame (EngineHooks.Frame) a playing source's time advances by the unscaled frame time
+// AudioRolloffMode): silent playback state. Play() plays `clip` from the start; each frame
+// (EngineHooks.Frame) a playing source's time advances by the unscaled frame time
 // times |pitch| (audio ignores Time.timeScale, as in Unity); a clip that is not looped stops at its
 // length, a looped one wraps. Disabling the source or deactivating its object stops it. playOnAwake
 // plays the clip when the source becomes enabled and active. PlayOneShot and PlayClipAtPoint leave no
@@ -39,7 +39,7 @@ namespace UnityEngine
 		[SerializeField] float m_MaxDistance = 500f;
 		[SerializeField] AudioRolloffMode m_RolloffMode;
 
-		bool m_playing, m_paused;
+		bool m_playing;
 		float m_time;
 
 		public AudioClip clip { get { return m_audioClip; } set { m_audioClip = value; } }
@@ -52,12 +52,10 @@ namespace UnityEngine
 		public float maxDistance { get { return m_MaxDistance; } set { m_MaxDistance = value; } }
 		public AudioRolloffMode rolloffMode { get { return m_RolloffMode; } set { m_RolloffMode = value; } }
 
-		public bool isPlaying { get { return m_playing && !m_paused; } }
-		public float time { get { return m_time; } set { m_time = Mathf.Max(0f, value); } }
+		public bool isPlaying { get { return m_playing; } }
 
 		public void Play()
 		{
-			if(m_paused && m_playing) { m_paused = false; return; }
 			Stop();
 			if(m_audioClip == null || !enabled || !gameObject.activeInHierarchy) return;
 			m_playing = true;
@@ -66,15 +64,12 @@ namespace UnityEngine
 		}
 		public void Stop()
 		{
-			m_playing = m_paused = false;
+			m_playing = false;
 			m_time = 0f;
 			s_playing.Remove(this);
 		}
-		public void Pause() { if(m_playing) m_paused = true; }
 
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { Played(clip, m_Volume * volumeScale, m_Mute); }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
+		public void PlayOneShot(AudioClip clip) { Played(clip, m_Volume, m_Mute); }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { Played(clip, volume, false); }
 
 		static void Played(AudioClip clip, float volume, bool mute)
@@ -109,7 +104,6 @@ namespace UnityEngine
 			foreach(AudioSource s in new List<AudioSource>(s_playing))
 			{
 				if(!live.Contains(s) || s.m_audioClip == null) { s.Stop(); continue; }
-				if(s.m_paused) continue;
 				s.m_time += real * Mathf.Abs(s.m_Pitch);
 				float length = s.m_audioClip.length;
 				if(s.m_Loop) { if(length > 0f) s.m_time = Mathf.Repeat(s.m_time, length); }

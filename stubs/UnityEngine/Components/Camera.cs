@@ -5,7 +5,6 @@
 // Camera.main is the first enabled camera tagged "MainCamera" on an active object.
 // Layouts set: fieldOfView, orthographic, orthographicSize, nearClipPlane, farClipPlane, rect,
 // depth, cullingMask (and the object's tag "MainCamera").
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -31,15 +30,6 @@ namespace UnityEngine
 			}
 		}
 		public static Camera mainCamera { get { return main; } }
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> list = new List<Camera>();
-				foreach(Camera c in Object.FindObjectsOfType<Camera>()) if(c.enabled) list.Add(c);
-				return list.ToArray();
-			}
-		}
 
 		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
 		public float fov { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
@@ -67,7 +57,6 @@ namespace UnityEngine
 			get { return m_aspect > 0f ? m_aspect : pixelHeight > 0f ? pixelWidth / pixelHeight : 1f; }
 			set { m_aspect = value; }
 		}
-		public void ResetAspect() { m_aspect = -1f; }
 
 		// Half the view's height at a depth along forward.
 		float HalfHeight(float depth)

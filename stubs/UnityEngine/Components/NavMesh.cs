@@ -2,7 +2,7 @@
 // the plain world has no navigation mesh, so every path is the straight line from start to end.
 // An enabled agent on an active object walks straight to its destination at speed each fixed step,
 // stopping stoppingDistance short of it; with updateRotation it turns toward its heading at
-// angularSpeed. Stop() halts it until Resume() or a new destination.
+// angularSpeed. Stop() halts it until a new destination.
 // Layouts set: speed, angularSpeed, stoppingDistance, updateRotation.
 
 namespace UnityEngine
@@ -42,7 +42,7 @@ namespace UnityEngine
 		[SerializeField] float m_StoppingDistance;
 		[SerializeField] bool m_UpdateRotation = true;
 
-		Vector3 m_destination, m_velocity;
+		Vector3 m_destination;
 		bool m_hasPath, m_stopped;
 
 		public float speed { get { return m_Speed; } set { m_Speed = value; } }
@@ -50,10 +50,6 @@ namespace UnityEngine
 		public float stoppingDistance { get { return m_StoppingDistance; } set { m_StoppingDistance = value; } }
 		public bool updateRotation { get { return m_UpdateRotation; } set { m_UpdateRotation = value; } }
 		public Vector3 destination { get { return m_destination; } set { SetDestination(value); } }
-		public Vector3 velocity { get { return m_velocity; } }
-		public bool hasPath { get { return m_hasPath; } }
-		public bool pathPending { get { return false; } }
-		public float remainingDistance { get { return m_hasPath ? Vector3.Distance(transform.position, m_destination) : 0f; } }
 
 		public bool SetDestination(Vector3 target)
 		{
@@ -67,21 +63,6 @@ namespace UnityEngine
 		public void Stop(bool stopUpdates)
 		{
 			m_stopped = true;
-			m_velocity = Vector3.zero;
-		}
-		public void Resume() { m_stopped = false; }
-
-		public void ResetPath()
-		{
-			m_hasPath = false;
-			m_velocity = Vector3.zero;
-		}
-
-		public bool Warp(Vector3 newPosition)
-		{
-			transform.position = newPosition;
-			ResetPath();
-			return true;
 		}
 
 		internal static void Step(float dt)
@@ -92,7 +73,6 @@ namespace UnityEngine
 
 		void Walk(float dt)
 		{
-			m_velocity = Vector3.zero;
 			if(!m_hasPath || m_stopped || dt <= 0f) return;
 			Transform t = transform;
 			Vector3 to = m_destination - t.position;
@@ -100,7 +80,6 @@ namespace UnityEngine
 			if(left <= 0f) return;
 			Vector3 step = to / to.magnitude * Mathf.Min(m_Speed * dt, left);
 			t.position += step;
-			m_velocity = step / dt;
 			Vector3 heading = new Vector3(step.x, 0f, step.z);
 			if(m_UpdateRotation && heading.sqrMagnitude > 1e-12f)
 				t.rotation = Quaternion.RotateTowards(t.rotation, Quaternion.LookRotation(heading), m_AngularSpeed * dt);

@@ -40,7 +40,6 @@ namespace UnityEngine
 		{
 			foreach(ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }) p.m_playing = false;
 		}
-		public void Clear() { }
 	}
 
 	public sealed class ParticleEmitter : Component

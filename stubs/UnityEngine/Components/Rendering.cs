@@ -104,10 +104,8 @@ namespace UnityEngine
 	{
 		internal Vector3[] positions = new Vector3[2];
 		internal float startWidth = 1f, endWidth = 1f;
-		internal Color startColor = Color.white, endColor = Color.white;
 
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 		public void SetVertexCount(int count) { System.Array.Resize(ref positions, Mathf.Max(0, count)); }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
 	}
@@ -149,15 +147,11 @@ namespace UnityEngine
 	{
 		Vector3[] m_vertices = new Vector3[0];
 		Color[] m_colors = new Color[0];
-		Vector2[] m_uv = new Vector2[0];
-		int[] m_triangles = new int[0];
 
 		public Mesh() { }
 
 		public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = (Vector3[])value.Clone(); RecalculateBounds(); } }
 		public Color[] colors { get { return (Color[])m_colors.Clone(); } set { m_colors = (Color[])value.Clone(); } }
-		public Vector2[] uv { get { return (Vector2[])m_uv.Clone(); } set { m_uv = (Vector2[])value.Clone(); } }
-		public int[] triangles { get { return (int[])m_triangles.Clone(); } set { m_triangles = (int[])value.Clone(); } }
 		public int vertexCount { get { return m_vertices.Length; } }
 		public int subMeshCount { get; set; } = 1;
 		public Bounds bounds { get; set; }
@@ -166,8 +160,6 @@ namespace UnityEngine
 		{
 			m_vertices = new Vector3[0];
 			m_colors = new Color[0];
-			m_uv = new Vector2[0];
-			m_triangles = new int[0];
 			bounds = new Bounds();
 		}
 
@@ -181,27 +173,18 @@ namespace UnityEngine
 
 		// Appends each instance's mesh (vertices moved by its matrix when useMatrices); one submesh per
 		// instance unless merged.
-		public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
-		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
 		{
 			List<Vector3> verts = new List<Vector3>();
 			List<Color> colors = new List<Color>();
-			List<Vector2> uv = new List<Vector2>();
-			List<int> tris = new List<int>();
 			foreach(CombineInstance ci in combine)
 			{
 				if(ci.mesh == null) continue;
-				int offset = verts.Count;
 				foreach(Vector3 v in ci.mesh.m_vertices) verts.Add(useMatrices ? ci.transform.MultiplyPoint3x4(v) : v);
 				colors.AddRange(ci.mesh.m_colors);
-				uv.AddRange(ci.mesh.m_uv);
-				foreach(int i in ci.mesh.m_triangles) tris.Add(i + offset);
 			}
 			m_vertices = verts.ToArray();
 			m_colors = colors.ToArray();
-			m_uv = uv.ToArray();
-			m_triangles = tris.ToArray();
 			subMeshCount = mergeSubMeshes ? 1 : combine.Length;
 			RecalculateBounds();
 		}
@@ -256,9 +239,7 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color color) { m_props[propertyName] = color; }
 		public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
 		public void SetVector(string propertyName, Vector4 vector) { m_props[propertyName] = vector; }
-		public Vector4 GetVector(string propertyName) { return Get(propertyName, new Vector4()); }
 		public void SetMatrix(string propertyName, Matrix4x4 matrix) { m_props[propertyName] = matrix; }
-		public Matrix4x4 GetMatrix(string propertyName) { return Get(propertyName, Matrix4x4.identity); }
 		public void SetTexture(string propertyName, Texture texture) { m_props[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { m_props[propertyName + "@offset"] = offset; }

@@ -27,9 +27,7 @@ namespace UnityEngine
 		public Vector3 velocity { get { return m_velocity; } set { m_velocity = value; } }
 		public Vector3 angularVelocity { get { return m_angularVelocity; } set { m_angularVelocity = value; } }
 
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode) { Add(ref m_impulse, ref m_force, force, mode); }
-		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
 		// Torque divides by the mass alone (no inertia tensor in the plain world).
 		public void AddTorque(Vector3 torque, ForceMode mode) { Add(ref m_angularImpulse, ref m_torque, torque, mode); }
 

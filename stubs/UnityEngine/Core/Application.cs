@@ -3,7 +3,6 @@
 // with a fixed 960x640 screen, simulated time (30 frames a second, timeScale honoured) and the log
 // handed to Engine.LogMessage.
 using System;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -28,14 +27,12 @@ namespace UnityEngine
 	{
 		public static void LoadLevel(string name) { EngineCore.LoadLevel(name); }
 		public static AsyncOperation LoadLevelAsync(string levelName) { return EngineCore.LoadLevel(levelName); }
-		public static string loadedLevelName { get { return EngineCore.s_scene ?? ""; } }
 		public static void Quit() { Engine.QuitRequested = true; }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static SystemLanguage systemLanguage { get { return Engine.SystemLanguage; } }
 		public static NetworkReachability internetReachability { get { return Engine.InternetReachability; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static string persistentDataPath { get { return Engine.PersistentDataPath; } }
-		public static string dataPath { get { return Path.Combine(Engine.ProjectRoot, "Assets"); } }
 	}
 
 	public sealed class Time
@@ -43,7 +40,6 @@ namespace UnityEngine
 		public static float time { get { return (float)EngineCore.s_time; } }
 		public static float deltaTime { get { return EngineCore.s_deltaTime; } }
 		public static float fixedDeltaTime { get { return EngineCore.FrameStep; } }
-		public static float realtimeSinceStartup { get { return (float)EngineCore.s_realtime; } }
 		public static int frameCount { get { return EngineCore.s_frameCount; } }
 		public static float timeScale
 		{
@@ -62,7 +58,6 @@ namespace UnityEngine
 	{
 		public static int width { get { return 960; } }
 		public static int height { get { return 640; } }
-		public static float dpi { get { return 160f; } }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 	}
 
@@ -71,12 +66,8 @@ namespace UnityEngine
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
 		public static void Log(object message) { Engine.Log(LogType.Log, Text(message)); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Engine.Log(LogType.Warning, Text(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Engine.Log(LogType.Error, Text(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Engine.Log(LogType.Exception, exception.ToString()); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
 	}
 }

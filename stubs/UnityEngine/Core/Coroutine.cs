@@ -54,19 +54,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static Coroutine Start(MonoBehaviour owner, string methodName, object value, bool hasValue)
-		{
-			if(!CanRun(owner)) return null;
-			bool found;
-			object routine = EngineCore.Call(owner, methodName, value, hasValue, out found);
-			if(!found || !(routine is IEnumerator))
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			return Start(owner, (IEnumerator)routine, methodName);
-		}
-
 		static bool CanRun(MonoBehaviour owner)
 		{
 			if(EngineCore.IsLive(owner.m_gameObject) && !owner.m_destroyed) return true;

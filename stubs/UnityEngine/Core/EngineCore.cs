@@ -18,7 +18,7 @@ namespace UnityEngine
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		internal static readonly List<GameObject> s_objects = new List<GameObject>();
-		internal static double s_time, s_realtime;
+		internal static double s_time;
 		internal static float s_deltaTime, s_timeScale = 1f;
 		internal static int s_frameCount;
 		internal static string s_scene;
@@ -60,12 +60,11 @@ namespace UnityEngine
 		internal static void AddRequired(GameObject go, Type type, bool lifecycle)
 		{
 			foreach(RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach(Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if(t != null && !t.IsAbstract && go.GetComponent(t) == null)
-					{
-						Component c = AddComponent(go, t, lifecycle);
-						if(!lifecycle && c is MonoBehaviour) LayoutReader.FillDefaults(c, 0);
-					}
+				if(r.m_Type0 != null && !r.m_Type0.IsAbstract && go.GetComponent(r.m_Type0) == null)
+				{
+					Component c = AddComponent(go, r.m_Type0, lifecycle);
+					if(!lifecycle && c is MonoBehaviour) LayoutReader.FillDefaults(c, 0);
+				}
 		}
 
 		// Brings one component's Awake/OnEnable/OnDisable up to date with its object and enabled state.
@@ -248,7 +247,6 @@ namespace UnityEngine
 				float dt = FrameStep * s_timeScale;
 				s_deltaTime = dt;
 				s_time += dt;
-				s_realtime += FrameStep;
 				Input.BeginFrame();
 				RunStarts();
 				if(dt > 0f)
@@ -303,12 +301,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour b, string name)
 		{
 			foreach(Invocation i in s_invokes) if(ReferenceEquals(i.b, b) && (name == null || i.name == name)) i.dead = true;
-		}
-
-		internal static bool IsInvoking(MonoBehaviour b, string name)
-		{
-			foreach(Invocation i in s_invokes) if(!i.dead && ReferenceEquals(i.b, b) && (name == null || i.name == name)) return true;
-			return false;
 		}
 
 		static void RunInvokes()
@@ -669,7 +661,7 @@ namespace UnityEngine
 			PlayerPrefs.Forget();
 			s_pendingScene = null;
 			s_pendingOps.Clear();
-			s_time = s_realtime = 0;
+			s_time = 0;
 			s_deltaTime = 0f;
 			s_timeScale = 1f;
 			s_frameCount = 0;

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Input, Touch, TouchPhase, KeyCode): input from the
 // queue the host fills through Engine.Touch/PressKey/SetAxis. Each frame takes one queued event
-// per finger (a finger held in between reports Stationary); the mouse is emulated from the
-// touches as on a phone; a pressed key is down (and held) for one frame, then up.
+// per finger (a finger held in between reports Stationary); the mouse button is emulated from the
+// touches as on a phone; a pressed key is down (and held) for one frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -19,16 +19,12 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		internal int m_fingerId, m_tapCount;
-		internal Vector2 m_position, m_deltaPosition;
-		internal float m_deltaTime;
+		internal int m_fingerId;
+		internal Vector2 m_position;
 		internal TouchPhase m_phase;
 
 		public int fingerId { get { return m_fingerId; } }
 		public Vector2 position { get { return m_position; } }
-		public Vector2 deltaPosition { get { return m_deltaPosition; } }
-		public float deltaTime { get { return m_deltaTime; } }
-		public int tapCount { get { return m_tapCount; } }
 		public TouchPhase phase { get { return m_phase; } }
 	}
 
@@ -37,13 +33,12 @@ namespace UnityEngine
 		static readonly List<Touch> s_queue = new List<Touch>();
 		static readonly Dictionary<int, Vector2> s_fingers = new Dictionary<int, Vector2>();
 		static Touch[] s_touches = new Touch[0];
-		static Vector3 s_mouse;
-		static readonly HashSet<KeyCode> s_pending = new HashSet<KeyCode>(), s_down = new HashSet<KeyCode>(), s_up = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> s_pending = new HashSet<KeyCode>(), s_down = new HashSet<KeyCode>();
 		static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
 
 		internal static void Queue(int fingerId, Vector2 position, TouchPhase phase)
 		{
-			s_queue.Add(new Touch { m_fingerId = fingerId, m_position = position, m_phase = phase, m_tapCount = 1 });
+			s_queue.Add(new Touch { m_fingerId = fingerId, m_position = position, m_phase = phase });
 		}
 		internal static void Hold(int fingerId, Vector2 down, Vector2? at)
 		{
@@ -57,8 +52,6 @@ namespace UnityEngine
 
 		internal static void BeginFrame()
 		{
-			s_up.Clear();
-			s_up.UnionWith(s_down);
 			s_down.Clear();
 			s_down.UnionWith(s_pending);
 			s_pending.Clear();
@@ -69,14 +62,11 @@ namespace UnityEngine
 				Touch t = s_queue[i];
 				if(touches.Exists(x => x.m_fingerId == t.m_fingerId)) { i++; continue; }
 				s_queue.RemoveAt(i);
-				Vector2 last;
-				if(s_fingers.TryGetValue(t.m_fingerId, out last)) t.m_deltaPosition = t.m_position - last;
-				t.m_deltaTime = EngineCore.FrameStep;
 				touches.Add(t);
 			}
 			foreach(KeyValuePair<int, Vector2> f in s_fingers)
 				if(!touches.Exists(x => x.m_fingerId == f.Key))
-					touches.Add(new Touch { m_fingerId = f.Key, m_position = f.Value, m_phase = TouchPhase.Stationary, m_tapCount = 1, m_deltaTime = EngineCore.FrameStep });
+					touches.Add(new Touch { m_fingerId = f.Key, m_position = f.Value, m_phase = TouchPhase.Stationary });
 			touches.Sort((a, b) => a.m_fingerId.CompareTo(b.m_fingerId));
 			foreach(Touch t in touches)
 			{
@@ -84,7 +74,6 @@ namespace UnityEngine
 				else s_fingers[t.m_fingerId] = t.m_position;
 			}
 			s_touches = touches.ToArray();
-			if(s_touches.Length > 0) s_mouse = new Vector3(s_touches[0].m_position.x, s_touches[0].m_position.y, 0f);
 		}
 
 		internal static void Reset()
@@ -92,14 +81,11 @@ namespace UnityEngine
 			s_queue.Clear();
 			s_fingers.Clear();
 			s_touches = new Touch[0];
-			s_mouse = Vector3.zero;
 			s_pending.Clear();
 			s_down.Clear();
-			s_up.Clear();
 			s_axes.Clear();
 		}
 
-		public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
 		public static int touchCount { get { return s_touches.Length; } }
 		public static Touch GetTouch(int index) { return s_touches[index]; }
 
@@ -114,13 +100,9 @@ namespace UnityEngine
 		}
 		// A button is also held while its key (KeyCode.Mouse0 + button) is, as in Unity.
 		public static bool GetMouseButton(int button) { return button == 0 && AnyTouch(false, true, false) || GetKey(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && AnyTouch(true, false, false); }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && AnyTouch(false, false, true); }
-		public static Vector3 mousePosition { get { return s_mouse; } }
 
 		public static bool GetKey(KeyCode key) { return s_down.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
 
 		public static float GetAxis(string axisName)
 		{

@@ -44,9 +44,6 @@ namespace UnityEngine
 		}
 
 		public static void Destroy(Object obj) { EngineCore.Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { EngineCore.Destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { EngineCore.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { EngineCore.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.m_gameObject;

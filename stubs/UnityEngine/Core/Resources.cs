@@ -30,15 +30,12 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		string m_text = "";
-		byte[] m_bytes;
 
-		public string text { get { return m_text; } internal set { m_text = value ?? ""; m_bytes = null; } }
-		public byte[] bytes { get { return m_bytes ?? (m_bytes = Encoding.UTF8.GetBytes(m_text)); } }
+		public string text { get { return m_text; } internal set { m_text = value ?? ""; } }
 
 		internal void SetBytes(byte[] data)
 		{
 			text = Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
-			m_bytes = data;
 		}
 
 		public override string ToString() { return m_text; }

@@ -25,7 +25,6 @@ namespace UnityEngine
 
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Hashtable headers)
 		{
 			m_url = url;
@@ -35,11 +34,9 @@ namespace UnityEngine
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
-		public string url { get { return m_url; } }
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
 		public string error { get { return m_error; } }
-		public byte[] bytes { get { return m_bytes; } }
 		public string text { get { return Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF'); } }
 		public Dictionary<string, string> responseHeaders { get { return m_headers; } }
 		public Texture2D texture { get { return new Texture2D(2, 2); } }
