@@ -87,13 +87,10 @@ public class AchievementTests : SocialTest
 	[Fact]
 	public void DevicesOperatedInPlayCompleteAnAchievementWhoseRewardIsPaid()
 	{
-		EnterLobby();
-		// A mission's device counts each use, and leaving the mission reports the progress.
-		AchievementDelegator device = new GameObject("DEVICE").AddComponent<AchievementDelegator>();
-		device.m_condition = "USE_DEVICE";
-		for (int i = 0; i < 5; i++) Assert.Equal(1, device.Activate());
-		Torlatra.Instance.UpdateAchievements();
-		RunUntil(() => null != Record(Me, "ACH_DEVICE_01") && 5 == Record(Me, "ACH_DEVICE_01").cur_point, 2, "the server keeps the progress");
+		// Four devices were operated before; the campaign's console is the fifth, reported as the mission is left.
+		StartCampaign(p => p.achievements.Add(new AchievementRecord { id = "ACH_DEVICE_01", cur_point = 4, max_point = 5 }));
+		PlayCampaign();
+		RunUntil(() => 5 == Record(Me, "ACH_DEVICE_01").cur_point, 2, "the server keeps the progress");
 
 		OpenTab("TAB_ACHIEVE", () => 8 == Listed());
 		AchievementListItem row = Row("OPERATE 5 DEVICES.");
@@ -103,14 +100,15 @@ public class AchievementTests : SocialTest
 		Assert.Equal("0 / 10", Text(Row("RECOVER 10 ID TAGS."), "POINT"));
 		Assert.True(Shown(Row("RECOVER 10 ID TAGS."), "COVER"));
 
+		int coins = Me.archive.coin, earned = Record(Me, "ACH_COIN_01").cur_point;
 		Press(row, "COLLECT");
-		RunUntil(() => 3300 == Me.archive.coin && 1 == Record(Me, "ACH_DEVICE_01").reward, 3, "the reward is paid on the server");
+		RunUntil(() => coins + 300 == Me.archive.coin && 1 == Record(Me, "ACH_DEVICE_01").reward, 3, "the reward is paid on the server");
 		RunUntil(() => null != Row("OPERATE 5 DEVICES.") && Shown(Row("OPERATE 5 DEVICES."), "COLLECTED"), 2, "the row shows the reward collected");
 		Assert.False(Shown(Row("OPERATE 5 DEVICES."), "COLLECT"));
-		Assert.Equal("3,300", Text("TOP_FRAME/COINS"));
+		Assert.Equal((coins + 300).ToString("N0"), Text("TOP_FRAME/COINS"));
 		// The coins the reward brought count for the coin achievement.
-		Assert.Equal("300 / 10000", Text(Row("EARN 10,000 COINS."), "POINT"));
-		RunUntil(() => null != Record(Me, "ACH_COIN_01") && 300 == Record(Me, "ACH_COIN_01").cur_point, 2, "the coin progress is reported");
+		Assert.Equal(earned + 300 + " / 10000", Text(Row("EARN 10,000 COINS."), "POINT"));
+		RunUntil(() => earned + 300 == Record(Me, "ACH_COIN_01").cur_point, 2, "the coin progress is reported");
 	}
 
 	[Fact]

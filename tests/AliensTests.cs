@@ -32,14 +32,12 @@ public class AliensTests : SocialTest
 	[Fact]
 	public void AlienStudiedInPlayShowsItsNameDescriptionAbilitiesAndModel()
 	{
-		EnterLobby();
-		// Play notes each alien that spawns; each use of a data device studies one of them, and
-		// leaving the mission reports it.
-		AchievementDelegatorForAliensInfo.AddEncounteredAlien("CRAWLER");
-		AchievementDelegatorForAliensInfo device = new GameObject("DATA_DEVICE").AddComponent<AchievementDelegatorForAliensInfo>();
-		for (int i = 0; i < 3; i++) Assert.Equal(1, device.Activate());
+		// Two studies of the crawler were made before. In the campaign the crawlers that stepping on the
+		// console wakes are met, and the gate it opens studies one of them; leaving the mission reports it.
+		StartCampaign(p => p.achievements.Add(new AchievementRecord { id = "DETECT_CRAWLER", cur_point = 2, max_point = 3 }));
+		Stand("CONSOLE");
 		RunUntil(() => string.Format(Says("SYSTEM_ACQUIRED_ALIENS_INFO"), Says("CRAWLER_NAME")) == Text("NOTIFICATION(Clone)/TEXT"), 3, "a notice tells of the data");
-		Torlatra.Instance.UpdateAchievements();
+		PlayCampaign();
 		RunUntil(() => Me.achievements.Any(a => "DETECT_CRAWLER" == a.id && 3 == a.cur_point), 2, "the server keeps what is known");
 
 		OpenEncyclopedia();

@@ -7,7 +7,7 @@ using ServerStandIn;
 using UnityEngine;
 using Xunit;
 
-// Shared by MissionFlowTests and DeviceTests.
+// Shared by the tests that play a mission.
 public abstract partial class GameTest
 {
 	protected static string ShownText(string pathEnd)
@@ -27,6 +27,46 @@ public abstract partial class GameTest
 	{
 		foreach (Alien alien in UnityEngine.Object.FindObjectsOfType<Alien>())
 			if (alien.IsLive()) alien.OnDamage(LocalPlayer.Instance, 100000);
+	}
+
+	/// <summary>A player with the tutorial's record (and the given change) starts the first campaign in the MISSION tab; its script waits for the console.</summary>
+	protected void StartCampaign(Action<PlayerRecord> change = null)
+	{
+		PickInMissionTab("1", "START", change);
+		RunUntil(() => LevelScript != null && LevelScript.ActiveStateName == "HACK", 20, "the campaign waits for the console");
+	}
+
+	/// <summary>
+	/// Holds a virtual stick (1 left, 2 right) toward a point of the world for a frame, turned into the
+	/// camera's axes as the pad controller turns it back; null lifts it.
+	/// </summary>
+	protected static void Stick(int finger, Vector3? to)
+	{
+		Vector2 start = new Vector2(Screen.width * (1 == finger ? 0.25f : 0.75f), Screen.height * 0.3f);
+		Vector3 way = null == to ? Vector3.zero : to.Value - LocalPlayer.Instance.transform.position;
+		float yaw = Camera.main.transform.eulerAngles.y * Mathf.Deg2Rad;
+		Vector2 pad = new Vector2(way.x * Mathf.Cos(yaw) - way.z * Mathf.Sin(yaw), way.x * Mathf.Sin(yaw) + way.z * Mathf.Cos(yaw)).normalized;
+		VirtualPadStick stick = 1 == finger ? (VirtualPadStick)UnityEngine.Object.FindObjectOfType<VirtualPadLeftStick>() : UnityEngine.Object.FindObjectOfType<VirtualPadRightStick>();
+		Engine.Hold(finger, start, null == to ? (Vector2?)null : start + pad * stick.m_boundaryRadius);
+	}
+
+	/// <summary>The hero is put on the level's object of that name for a frame.</summary>
+	protected static void Stand(string name)
+	{
+		LocalPlayer.Instance.m_transform.position = GameObject.Find(name).transform.position;
+		Engine.Frame();
+	}
+
+	/// <summary>The campaign played on in its order: the console hacked, the ambush beaten, the nests shot and the exit reached; the reward is taken.</summary>
+	protected void PlayCampaign()
+	{
+		Stand("CONSOLE");
+		RunUntil(() => LevelScript.ActiveStateName != "HACK", 3, "the console is hacked in two seconds");
+		RunUntil(() => { KillAliens(); return LevelScript.ActiveStateName == "NEST"; }, 20, "the ambush is beaten");
+		foreach (string nest in new[] { "NEST_1", "NEST_2" }) GameObject.Find(nest).GetComponent<Destroyable>().OnDamage(LocalPlayer.Instance, 100000);
+		RunUntil(() => LevelScript.ActiveStateName == "ESCAPE", 1, "both nests are destroyed");
+		Stand("EXIT");
+		TakeReward();
 	}
 
 	/// <summary>Once the reward dialog has paid, OK is tapped and the lobby returns; gives the total shown.</summary>
@@ -49,11 +89,51 @@ public class MissionFlowTests : GameTest
 		RunUntil(() => LevelScript != null && LevelScript.ActiveStateName == "FIGHT", 20, "wave 1 fights");
 	}
 
-	/// <summary>The hero kills every alien as it comes until the reward dialog shows; gives the waves met in turn.</summary>
-	List<string> PlayToTheEnd()
+	static T Nearest<T>(IEnumerable<T> things, Vector3 to) where T : Component
+	{
+		return things.OrderBy(t => (t.transform.position - to).sqrMagnitude).FirstOrDefault();
+	}
+
+	/// <summary>
+	/// A frame of the hero's fight as a player fights: the right stick aims at the nearest alien in
+	/// sight; the left one walks away from aliens close by, else onto the nearest drop, else towards an
+	/// alien far off or round it so that what it throws misses. Each stick is lifted once a second (a
+	/// gun changed while it is held does not fire).
+	/// </summary>
+	void Fight(int frame)
+	{
+		Vector3 at = LocalPlayer.Instance.transform.position;
+		Alien[] aliens = UnityEngine.Object.FindObjectsOfType<Alien>().Where(a => a.IsLive()).ToArray();
+		Alien alien = Nearest(aliens, at);
+		DropItem drop = Nearest(UnityEngine.Object.FindObjectsOfType<DropItem>(), at);
+		float away = null == alien ? 0 : (alien.transform.position - at).magnitude;
+		Vector3 flee = aliens.Where(a => (a.transform.position - at).magnitude < 6).Aggregate(Vector3.zero, (sum, a) => sum + at - a.transform.position);
+		Stick(2, 0 == frame % 30 || 0 == away || 25 < away ? null : alien.transform.position);
+		Stick(1, 15 == frame % 30 ? null : Vector3.zero != flee ? at + flee : null != drop ? drop.transform.position
+			: null == alien ? (Vector3?)null : 12 < away ? alien.transform.position : at + Vector3.Cross(Vector3.up, alien.transform.position - at));
+	}
+
+	/// <summary>
+	/// Plays until the reward dialog shows: the hero's blows kill every alien as it comes, but from the
+	/// named wave on he fights by firing. Gives the waves met in turn.
+	/// </summary>
+	List<string> PlayToTheEnd(string fightFrom = null)
 	{
 		List<string> waves = new List<string>();
-		RunUntil(() => { KillAliens(); if (LevelScript != null && !waves.Contains(LevelScript.name)) waves.Add(LevelScript.name); return !string.IsNullOrEmpty(ShownText("REWARD_DIALOG(Clone)/TOTAL/VALUE")); }, 150, "the mission is completed");
+		int frame = 0;
+		RunUntil(() =>
+		{
+			if (LevelScript != null && !waves.Contains(LevelScript.name)) waves.Add(LevelScript.name);
+			if (!waves.Contains(fightFrom)) KillAliens();
+			else
+			{
+				Assert.True(LocalPlayer.Instance.IsLive(), "the hero dies in " + waves.Last());
+				Fight(++frame);
+			}
+			return !string.IsNullOrEmpty(ShownText("REWARD_DIALOG(Clone)/TOTAL/VALUE"));
+		}, 200, "the mission is completed");
+		Stick(1, null);
+		Stick(2, null);
 		return waves;
 	}
 
@@ -62,13 +142,31 @@ public class MissionFlowTests : GameTest
 	{
 		EnterMission();
 		Assert.Equal("SURVIVE EVERY WAVE OF ALIENS", ShownText("MISSION_VIEWER/BASE/MISSION_VIEWER_ITEM(Clone)"));
-		Assert.Equal(Enumerable.Range(1, 10).Select(i => "WAVE_" + i), PlayToTheEnd());
+		// The queen's wave is fought by firing, with the rounds the hero brought and those dropped.
+		Assert.Equal(Enumerable.Range(1, 10).Select(i => "WAVE_" + i), PlayToTheEnd("WAVE_10"));
 		Assert.Equal("200", ShownText("REWARD_DIALOG(Clone)/BONUS/VALUE"));
 		int coins = Me.archive.coin;
 
 		int total = TakeReward();
 		Assert.Equal(coins + total, Me.archive.coin);
 		Assert.Equal(1, Me.records.Single(r => r.id == "2000").grade);
+	}
+
+	[Fact]
+	public void TheCampaignEndsWhenItsNestsFallDuringTheAmbushAndItsExitWasTouchedTooSoon()
+	{
+		StartCampaign();
+		Assert.Null(GameObject.Find("NEST_1"));
+		Stand("CONSOLE");
+		RunUntil(() => LevelScript.ActiveStateName == "FIGHT", 3, "the console is hacked");
+		Stand("EXIT");
+		Engine.Run(1);
+		foreach (string nest in new[] { "NEST_1", "NEST_2" }) GameObject.Find(nest).GetComponent<Destroyable>().OnDamage(LocalPlayer.Instance, 100000);
+		Assert.Equal("MOP_UP", LevelScript.ActiveStateName);
+		RunUntil(() => { KillAliens(); return LevelScript.ActiveStateName == "ESCAPE"; }, 20, "the ambush is beaten after the nests");
+		Stand("CONSOLE");
+		Stand("EXIT");
+		TakeReward();
 	}
 
 	/// <summary>The hero picks up a coin of the given value, then is killed; the resurrection dialog opens.</summary>
