@@ -28,12 +28,6 @@ public class DeviceTests : GameTest
 	static GameObject Find(string name) { return GameObject.Find(name); }
 
 	/// <summary>A player with the tutorial's record starts the first campaign in the MISSION tab and is briefed.</summary>
-	void EnterCampaign()
-	{
-		PickInMissionTab("1", "START");
-		RunUntil(() => LevelScript != null && LevelScript.ActiveStateName == "HACK", 20, "the campaign waits for the console");
-	}
-
 	void Walk(Vector3 to)
 	{
 		Hero.m_transform.position = to;
@@ -69,7 +63,7 @@ public class DeviceTests : GameTest
 	[Fact]
 	public void TheCampaignsConsoleGateNestsAndBeaconCarryItsScriptToTheReward()
 	{
-		EnterCampaign();
+		StartCampaign();
 		Vector3 console = Find("CONSOLE").transform.position;
 		Assert.Null(Find("EXIT"));
 		Walk(console);
@@ -139,7 +133,7 @@ public class DeviceTests : GameTest
 	[Fact]
 	public void ASwitchOperatesItsMechAfterTheDelayAndTheMechsActivatorNotifiesAndSwitchesAnotherOff()
 	{
-		EnterCampaign();
+		StartCampaign();
 		GameObject lamp = Spot("LAMP", new Vector3(-6, 0, -4), 1), light = new GameObject("LIGHT"), fan = Spot("FAN", new Vector3(-9, 0, -4)), wind = new GameObject("WIND");
 		MissionMech fanMech = Add<MissionMech>(fan, m => { m.m_switchOnAtStart = true; m.m_subObjectsWhenSwitchOn = new[] { wind }; });
 		Add<MissionMech>(lamp, m => { m.m_delay = 1; m.m_subObjectsWhenSwitchOn = new[] { light }; });
@@ -163,7 +157,7 @@ public class DeviceTests : GameTest
 	[Fact]
 	public void AnAutomaticDoorOpensHalfwayThroughItsClipForTheHeroAndALockedOneTellsWhyOnce()
 	{
-		EnterCampaign();
+		StartCampaign();
 		GameObject gate = Spot("AUTO_DOOR", new Vector3(-6, 0, -4)), locked = Spot("LOCKED_DOOR", new Vector3(-12, 0, -4));
 		Clips(gate, "open");
 		Collider gateCollider = gate.AddComponent<SphereCollider>();
@@ -189,7 +183,7 @@ public class DeviceTests : GameTest
 	[Fact]
 	public void AnElevatorTakesTheHeroDownHiddenAndUpAtItsPairThenIsOff()
 	{
-		EnterCampaign();
+		StartCampaign();
 		GameObject top = Spot("TOP", new Vector3(-6, 0, -4), 1), bottom = Spot("BOTTOM", new Vector3(-30, 0, -30), 1);
 		foreach (GameObject go in new[] { top, bottom }) { go.AddComponent<AudioSource>(); go.AddComponent<AudioEffect>(); }
 		Elevator up = Add<Elevator>(bottom, e => { e.m_animation = Clips(bottom, "up"); e.m_upAniClip = new AnimationClip { name = "up", length = 1 }; });
@@ -211,7 +205,7 @@ public class DeviceTests : GameTest
 	[Fact]
 	public void AWarpPadSendsTheHeroToItsDestinationWhichDoesNotSendHimBack()
 	{
-		EnterCampaign();
+		StartCampaign();
 		GameObject a = Spot("PAD_A", new Vector3(-6, 0, -4), 1), b = Spot("PAD_B", new Vector3(-20, 0, 10), 1);
 		WarpDrive padA = Add<WarpDrive>(a), padB = Add<WarpDrive>(b, w => w.m_destination = padA);
 		padA.m_destination = padB;
@@ -241,7 +235,7 @@ public class DeviceTests : GameTest
 	[Fact]
 	public void AMineSteppedOnAndATimeBombEachTakeHalfTheHerosHealthWhenTheyGoOff()
 	{
-		EnterCampaign();
+		StartCampaign();
 		GameObject blast = Engine.LoadPrefab("Prefabs/Play/Aliens/Projectiles/BLAST");
 		GameObject mine = WithMeshes(Spot("MINE", new Vector3(-6, 0, -4), 1)), bomb = WithMeshes(Spot("BOMB", new Vector3(-12, 0, -4)));
 		Add<Mine>(mine, m => { m.m_defaultMesh = mine.transform.Find("BODY").GetComponent<MeshRenderer>(); m.m_areaMesh = mine.transform.Find("AREA").GetComponent<MeshRenderer>(); m.m_explosionPrefab = blast; m.m_radius = 3; m.m_hostileLayerMask = 1 << LayerMask.NameToLayer("Player"); });
@@ -268,7 +262,7 @@ public class DeviceTests : GameTest
 	[Fact]
 	public void AKilledTrapGivesItsExperienceToItsKillerAndIsNoActiveAlien()
 	{
-		EnterCampaign();
+		StartCampaign();
 		Trap trap = ((GameObject)UnityEngine.Object.Instantiate(Engine.LoadPrefab("Prefabs/Play/Aliens/SPORE_TRAP"), new Vector3(-20, 0, -20), Quaternion.identity)).GetComponent<Trap>();
 		Engine.Frame();
 		int exp = LocalPlayerInfo.Instance.Exp;
@@ -282,7 +276,7 @@ public class DeviceTests : GameTest
 	[Fact]
 	public void KillingASummonerStopsItsSpawnGroup()
 	{
-		EnterCampaign();
+		StartCampaign();
 		GameObject nest = Spot("SUMMONER", new Vector3(-20, 0, -20)), group = Spot("SUMMONED", new Vector3(-20, 0, -20));
 		nest.AddComponent<SphereCollider>();
 		Summoner summoner = Add<Summoner>(nest, n => { n.m_hitSoundClips = n.m_destroySoundClips = new AudioClip[0]; });
@@ -300,7 +294,7 @@ public class DeviceTests : GameTest
 	[Fact]
 	public void ABoardableCarOffersItsBarAndSeatsItsDriverUntilHeAlightsAndAnotherIgnoresTheHero()
 	{
-		EnterCampaign();
+		StartCampaign();
 		GameObject car = Spot("CAR", new Vector3(-6, 0, -4), 2), parked = Spot("PARKED", new Vector3(-14, 0, -4), 2), seat = new GameObject("SEAT");
 		seat.transform.parent = car.transform;
 		seat.transform.localPosition = new Vector3(0, 0, 1);
@@ -324,7 +318,7 @@ public class DeviceTests : GameTest
 	[Fact]
 	public void ARecoveryStationHealsTheHeroThenCoolsDownBeforeItCanBeTouchedAgain()
 	{
-		EnterCampaign();
+		StartCampaign();
 		GameObject station = Spot("STATION", new Vector3(-6, 0, -4), 1);
 		Add<RecoveryMech>(station, r => { r.m_buffValue = new AttrBuff(new System.Collections.Generic.List<Attr> { new Attr(Attr.Type.HP, 50) }, 0); r.m_coolTime = 2; });
 		station.SetActive(true);
