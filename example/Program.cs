@@ -31,7 +31,8 @@ static class Program
 		Engine.HttpProxy = server.ProxyAddress;
 		Phone.Device.AccountEmail = Environment.GetEnvironmentVariable("GAME_EMAIL") ?? "player@example.com";
 		Phone.Device.AccountPassword = Environment.GetEnvironmentVariable("GAME_PASSWORD") ?? "secret";
-		Phone.Device.Social = new Phone.SocialAccount { Id = "social-1", Name = Environment.GetEnvironmentVariable("GAME_NAME") ?? "Player", FriendIds = new[] { "fb-20001", "tw-30001" } };
+		Phone.Device.AccountName = Environment.GetEnvironmentVariable("GAME_NAME") ?? "Player";
+		Phone.Device.Social = new Phone.SocialAccount { Id = "social-1", Name = Phone.Device.AccountName, FriendIds = new[] { "fb-20001", "tw-30001" } };
 		Phone.Device.TnKOfferPoints = int.Parse(Environment.GetEnvironmentVariable("GAME_AD_OFFER_POINTS") ?? "30");
 		Phone.Device.AppHasExpansionFile = Environment.GetEnvironmentVariable("GAME_EXPANSION_FILE") == "1";
 		if (Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1") Engine.InternetReachability = NetworkReachability.NotReachable;
@@ -104,7 +105,7 @@ static class Program
 		int hash = name.LastIndexOf('#'), nth;
 		if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out nth)) return false;
 		foreach (AutoSpriteControlBase control in EZGUIHost.ActiveControls())
-			if (control.name == name.Substring(0, hash) && OnScreen(control.gameObject) && --nth == 0) return control.Press();
+			if (control.name == name.Substring(0, hash) && EZGUIHost.OnScreen(control.gameObject) && --nth == 0) return control.Press();
 		return false;
 	}
 
@@ -113,7 +114,7 @@ static class Program
 	{
 		foreach (TextMesh mesh in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)))
 		{
-			if (Plain(mesh.text) != name || !OnScreen(mesh.gameObject)) continue;
+			if (Plain(mesh.text) != name || !EZGUIHost.OnScreen(mesh.gameObject)) continue;
 			foreach (Camera camera in UnityEngine.Object.FindObjectsOfType(typeof(Camera)))
 			{
 				if (!camera.enabled || (camera.cullingMask & (1 << mesh.gameObject.layer)) == 0) continue;
@@ -161,20 +162,8 @@ static class Program
 	static void Scroll(string name, float position)
 	{
 		foreach (UIScrollList list in UnityEngine.Object.FindObjectsOfType(typeof(UIScrollList)))
-			if (list.name == name && OnScreen(list.gameObject)) { list.ScrollPosition = position; Engine.Frame(); return; }
+			if (list.name == name && EZGUIHost.OnScreen(list.gameObject)) { list.ScrollPosition = position; Engine.Frame(); return; }
 		Console.WriteLine("no list '" + name + "' to scroll");
-	}
-
-	// Whether an enabled camera that draws the object's layer has it in view (dialogs wait off-screen).
-	static bool OnScreen(GameObject go)
-	{
-		if (!go.activeInHierarchy || go.transform.lossyScale.x == 0f) return false;
-		foreach (Camera camera in UnityEngine.Object.FindObjectsOfType(typeof(Camera)))
-		{
-			Vector3 view = camera.WorldToViewportPoint(go.transform.position);
-			if (camera.enabled && (camera.cullingMask & (1 << go.layer)) != 0 && view.x >= -0.01f && view.x <= 1.01f && view.y >= -0.01f && view.y <= 1.01f) return true;
-		}
-		return false;
 	}
 
 	// The screen as text: the scene, the open dialogs, panels and frames, the texts and the controls.
@@ -185,22 +174,22 @@ static class Program
 		foreach (MonoBehaviour behaviour in UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
 		{
 			string type = behaviour.GetType().Name;
-			if (OnScreen(behaviour.gameObject) && (type.EndsWith("Dialog") || type.EndsWith("Panel") || type.EndsWith("Frame")))
+			if (EZGUIHost.OnScreen(behaviour.gameObject) && (type.EndsWith("Dialog") || type.EndsWith("Panel") || type.EndsWith("Frame")))
 				open.Add(type + " (" + EZGUIHost.PathOf(behaviour.gameObject) + ")");
 		}
 		text.Append("open: " + string.Join(", ", open) + "\n");
 		foreach (TextMesh mesh in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)))
-			if (OnScreen(mesh.gameObject) && !string.IsNullOrEmpty(mesh.text) && (mesh.renderer == null || mesh.renderer.enabled))
+			if (EZGUIHost.OnScreen(mesh.gameObject) && !string.IsNullOrEmpty(mesh.text) && (mesh.renderer == null || mesh.renderer.enabled))
 				text.Append("  \"" + Plain(mesh.text) + "\"  (" + EZGUIHost.PathOf(mesh.gameObject) + ")\n");
 		foreach (SpriteText sprite in UnityEngine.Object.FindObjectsOfType(typeof(SpriteText)))
-			if (OnScreen(sprite.gameObject) && !string.IsNullOrEmpty(sprite.Text))
+			if (EZGUIHost.OnScreen(sprite.gameObject) && !string.IsNullOrEmpty(sprite.Text))
 				text.Append("  \"" + sprite.Text.Replace("\n", " / ") + "\"  (" + EZGUIHost.PathOf(sprite.gameObject) + ")\n");
 		List<string> sprites = new List<string>();
 		foreach (exSprite sprite in UnityEngine.Object.FindObjectsOfType(typeof(exSprite)))
-			if (sprite.enabled && OnScreen(sprite.gameObject)) sprites.Add(sprite.name);
+			if (sprite.enabled && EZGUIHost.OnScreen(sprite.gameObject)) sprites.Add(sprite.name);
 		if (sprites.Count > 0) text.Append("sprites: " + string.Join(", ", sprites) + "\n");
 		foreach (UIScrollList list in UnityEngine.Object.FindObjectsOfType(typeof(UIScrollList)))
-			if (OnScreen(list.gameObject)) text.Append("list " + list.name + ": " + list.Count + " rows, at " + list.ScrollPosition.ToString("0.##") + "\n");
+			if (EZGUIHost.OnScreen(list.gameObject)) text.Append("list " + list.name + ": " + list.Count + " rows, at " + list.ScrollPosition.ToString("0.##") + "\n");
 		foreach (AudioMusic music in UnityEngine.Object.FindObjectsOfType(typeof(AudioMusic)))
 			if (music.m_audioSource.isPlaying) text.Append("music: " + music.m_audioSource.clip.name + " volume " + music.m_audioSource.volume.ToString("0.##") + (music.m_audioSource.mute ? " muted" : "") + "\n");
 		if (Engine.EffectsPlayed.Count > 0) text.Append("effects since the last show: " + string.Join(", ", Engine.EffectsPlayed) + "\n");
@@ -229,7 +218,7 @@ static class Program
 		Dictionary<string, int> seen = new Dictionary<string, int>();
 		foreach (AutoSpriteControlBase control in EZGUIHost.ActiveControls())
 		{
-			if (!OnScreen(control.gameObject)) continue;
+			if (!EZGUIHost.OnScreen(control.gameObject)) continue;
 			seen[control.name] = seen.TryGetValue(control.name, out int count) ? count + 1 : 1;
 			controls.Add(control.name + (seen[control.name] > 1 ? "#" + seen[control.name] : "") + (control is UIProgressBar bar ? " " + Mathf.RoundToInt(bar.Value * 100) + "%" : "") + (control.controlIsEnabled ? "" : " (disabled)"));
 		}

@@ -33,8 +33,11 @@ public class GUIAreaHelper : MonoBehaviour
 			m_activeImage.SetActive(isActive);
 			m_inactiveImage.SetActive(!isActive);
 			
-			// Create info window, in place of the one an earlier visit made
-			if(null != m_guiAreaInfo) Destroy(m_guiAreaInfo.gameObject);
+			// Create info window
+			if(null != m_guiAreaInfo)
+			{
+				Destroy(m_guiAreaInfo.gameObject);
+			}
 			GameObject infoObject = Instantiate(areaInfoPrefab, transform.position, transform.rotation) as GameObject;
 			if(null != infoObject)
 			{

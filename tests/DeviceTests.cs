@@ -27,13 +27,6 @@ public class DeviceTests : GameTest
 
 	static GameObject Find(string name) { return GameObject.Find(name); }
 
-	/// <summary>A player with the tutorial's record starts the first campaign in the MISSION tab and is briefed.</summary>
-	void Walk(Vector3 to)
-	{
-		Hero.m_transform.position = to;
-		Engine.Frame();
-	}
-
 	/// <summary>An inactive object to put devices on; SetActive(true) wakes them with their fields set.</summary>
 	static GameObject Spot(string name, Vector3 at, float trigger = 0)
 	{
@@ -55,38 +48,19 @@ public class DeviceTests : GameTest
 		return c;
 	}
 
-	static string Viewer()
-	{
-		return string.Join("|", UnityEngine.Object.FindObjectsOfType<MissionViewer>().Single().GetComponentsInChildren<TextMeshController>().Select(t => t.Text));
-	}
-
 	[Fact]
 	public void TheCampaignsConsoleGateNestsAndBeaconCarryItsScriptToTheReward()
 	{
 		StartCampaign();
-		Vector3 console = Find("CONSOLE").transform.position;
 		Assert.Null(Find("EXIT"));
-		Walk(console);
+		// Stepping off the console before it is hacked leaves the hack to do again.
+		Stand("CONSOLE");
 		Engine.Run(1);
-		Walk(Vector3.zero);
+		Stand(Vector3.zero);
 		Engine.Run(3);
 		Assert.Equal("HACK", LevelScript.ActiveStateName);
 
-		Walk(console);
-		RunUntil(() => LevelScript.ActiveStateName != "HACK", 3, "the console is hacked in two seconds");
-		Assert.Null(Find("BARRIER"));
-		Assert.NotNull(Find("EXIT"));
-		RunUntil(() => { KillAliens(); return LevelScript.ActiveStateName == "NEST"; }, 20, "the ambush is beaten");
-		Find("NEST_1").GetComponent<Destroyable>().OnDamage(Hero, 100000);
-		Engine.Run(0.5f);
-		Assert.Contains("DESTROY THE NESTS 1/2", Viewer());
-		Assert.NotNull(Find("NEST_1/BROKEN"));
-		Assert.Null(Find("NEST_1/WHOLE"));
-		Find("NEST_2").GetComponent<Destroyable>().OnDamage(Hero, 100000);
-		RunUntil(() => LevelScript.ActiveStateName == "ESCAPE", 1, "both nests are destroyed");
-
-		Walk(Find("EXIT").transform.position);
-		TakeReward();
+		PlayCampaign();
 		Assert.Equal(1, Server.FindPlayer(Torlatra.Instance.PID).records.Single(r => r.id == "1001").grade);
 	}
 
@@ -145,7 +119,7 @@ public class DeviceTests : GameTest
 		Assert.True(wind.activeSelf);
 		Assert.False(light.activeSelf);
 
-		Walk(lamp.transform.position);
+		Stand(lamp.transform.position);
 		Engine.Run(0.5f);
 		Assert.False(light.activeSelf);
 		Engine.Run(0.6f);
@@ -167,15 +141,15 @@ public class DeviceTests : GameTest
 		gate.SetActive(true);
 		locked.SetActive(true);
 
-		Walk(gate.transform.position);
+		Stand(gate.transform.position);
 		Engine.Run(0.3f);
 		Assert.True(gateCollider.enabled);
 		Engine.Run(0.3f);
 		Assert.False(gateCollider.enabled);
 
-		Walk(locked.transform.position);
-		Walk(Vector3.zero);
-		Walk(locked.transform.position);
+		Stand(locked.transform.position);
+		Stand(Vector3.zero);
+		Stand(locked.transform.position);
 		Assert.True(locked.GetComponent<Collider>().enabled);
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<Notification>(), n => n.m_text == "REACH THE EXIT");
 	}
@@ -192,13 +166,13 @@ public class DeviceTests : GameTest
 		top.SetActive(true);
 		Engine.Frame();
 
-		Walk(top.transform.position);
+		Stand(top.transform.position);
 		Assert.False(Hero.IsVisible);
 		Assert.False(Hero.IsControllable);
 		Engine.Run(2.2f);
 		Assert.Equal(bottom.transform.position, Hero.m_transform.position);
 		Assert.True(Hero.IsVisible && Hero.IsControllable);
-		Walk(top.transform.position);
+		Stand(top.transform.position);
 		Assert.True(Hero.IsVisible);
 	}
 
@@ -212,7 +186,7 @@ public class DeviceTests : GameTest
 		a.SetActive(true);
 		b.SetActive(true);
 
-		Walk(a.transform.position);
+		Stand(a.transform.position);
 		Engine.Run(0.5f);
 		Assert.Equal(b.transform.position, Hero.m_transform.position);
 		Engine.Run(1);
@@ -242,7 +216,7 @@ public class DeviceTests : GameTest
 		mine.SetActive(true);
 		Hero.CurHealthPoint = Hero.MaxHealthPoint;
 
-		Walk(mine.transform.position);
+		Stand(mine.transform.position);
 		Engine.Run(1.9f);
 		Assert.Equal(Hero.MaxHealthPoint, Hero.CurHealthPoint);
 		Engine.Run(0.2f);
@@ -252,7 +226,7 @@ public class DeviceTests : GameTest
 		Hero.CurHealthPoint = Hero.MaxHealthPoint;
 		Add<TimeBomb>(bomb, b => { b.m_defaultMesh = bomb.transform.Find("BODY").GetComponent<MeshRenderer>(); b.m_areaMesh = bomb.transform.Find("AREA").GetComponent<MeshRenderer>(); b.m_explosionPrefab = blast; b.m_radius = 3; b.m_hostileLayerMask = 1 << LayerMask.NameToLayer("Player"); });
 		bomb.SetActive(true);
-		Walk(bomb.transform.position);
+		Stand(bomb.transform.position);
 		Engine.Run(4.9f);
 		Assert.Equal(Hero.MaxHealthPoint, Hero.CurHealthPoint);
 		Engine.Run(0.2f);
@@ -302,9 +276,9 @@ public class DeviceTests : GameTest
 		car.SetActive(true);
 		parked.SetActive(true);
 
-		Walk(parked.transform.position);
+		Stand(parked.transform.position);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<VehicleControlBar>());
-		Walk(car.transform.position);
+		Stand(car.transform.position);
 		Engine.Run(0.5f);
 		Tap("BOARD");
 		Engine.Run(0.5f);
@@ -324,16 +298,16 @@ public class DeviceTests : GameTest
 		station.SetActive(true);
 		Hero.CurHealthPoint = 10;
 
-		Walk(station.transform.position);
+		Stand(station.transform.position);
 		Assert.Equal(10 + Hero.MaxHealthPoint / 2, Hero.CurHealthPoint);
 		Hero.CurHealthPoint = 10;
-		Walk(Vector3.zero);
+		Stand(Vector3.zero);
 		Engine.Run(1);
-		Walk(station.transform.position);
+		Stand(station.transform.position);
 		Assert.Equal(10, Hero.CurHealthPoint);
-		Walk(Vector3.zero);
+		Stand(Vector3.zero);
 		Engine.Run(1.1f);
-		Walk(station.transform.position);
+		Stand(station.transform.position);
 		Assert.Equal(10 + Hero.MaxHealthPoint / 2, Hero.CurHealthPoint);
 	}
 }

@@ -84,9 +84,14 @@ public abstract partial class GameTest : IDisposable
 		Assert.True(condition(), what + " (log:\n" + string.Join("\n", Log) + ")");
 	}
 
+	/// <summary>Taps the control once it shows (a dialog scales open first), as a player waits for it.</summary>
 	protected void Tap(string control)
 	{
-		Assert.True(EZGUIHost.Tap(control), "no control " + control + " to tap");
+		for (int frame = 0; !EZGUIHost.Tap(control); frame++)
+		{
+			Assert.True(frame < 30, "no control " + control + " to tap");
+			Engine.Frame();
+		}
 		Engine.Frame();
 	}
 }

@@ -50,20 +50,31 @@ public abstract partial class GameTest
 		Engine.Hold(finger, start, null == to ? (Vector2?)null : start + pad * stick.m_boundaryRadius);
 	}
 
-	/// <summary>The hero is put on the level's object of that name for a frame.</summary>
-	protected static void Stand(string name)
+	/// <summary>The hero is put on the level's object of that name, or on a point, for a frame.</summary>
+	protected static void Stand(string name) { Stand(GameObject.Find(name).transform.position); }
+
+	protected static void Stand(Vector3 at)
 	{
-		LocalPlayer.Instance.m_transform.position = GameObject.Find(name).transform.position;
+		LocalPlayer.Instance.m_transform.position = at;
 		Engine.Frame();
 	}
 
-	/// <summary>The campaign played on in its order: the console hacked, the ambush beaten, the nests shot and the exit reached; the reward is taken.</summary>
+	/// <summary>
+	/// The campaign played on in its order: the console hacked opens the gate, the ambush is beaten,
+	/// the nests are shot one by one (broken and counted by the viewer) and the exit is reached; the
+	/// reward is taken.
+	/// </summary>
 	protected void PlayCampaign()
 	{
 		Stand("CONSOLE");
 		RunUntil(() => LevelScript.ActiveStateName != "HACK", 3, "the console is hacked in two seconds");
+		Assert.Null(GameObject.Find("BARRIER"));
 		RunUntil(() => { KillAliens(); return LevelScript.ActiveStateName == "NEST"; }, 20, "the ambush is beaten");
-		foreach (string nest in new[] { "NEST_1", "NEST_2" }) GameObject.Find(nest).GetComponent<Destroyable>().OnDamage(LocalPlayer.Instance, 100000);
+		GameObject.Find("NEST_1").GetComponent<Destroyable>().OnDamage(LocalPlayer.Instance, 100000);
+		Engine.Run(0.5f);
+		Assert.Contains("DESTROY THE NESTS 1/2", UnityEngine.Object.FindObjectOfType<MissionViewer>().GetComponentsInChildren<TextMeshController>().Select(t => t.Text));
+		Assert.True(null != GameObject.Find("NEST_1/BROKEN") && null == GameObject.Find("NEST_1/WHOLE"), "the nest shows broken");
+		GameObject.Find("NEST_2").GetComponent<Destroyable>().OnDamage(LocalPlayer.Instance, 100000);
 		RunUntil(() => LevelScript.ActiveStateName == "ESCAPE", 1, "both nests are destroyed");
 		Stand("EXIT");
 		TakeReward();

@@ -1,4 +1,5 @@
-using System;
+// Job 16: the tutorial (TutorialPlayScene): its steps run by play, surrender is refused, a death
+// revives without the resurrection dialog, and finishing records scene 1000 before the lobby follows.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,22 +8,6 @@ public class TutorialTests : GameTest
 {
 	string Step { get { return GameObject.Find("LEVEL").GetComponent<PlayMakerFSM>().ActiveStateName; } }
 
-	/// <summary>Holds a stick pushed toward a direction on the ground (the camera turns it) until the condition holds.</summary>
-	void Hold(bool left, Func<Vector3> toward, Func<bool> until, float seconds)
-	{
-		VirtualPadStick stick = left ? (VirtualPadStick)UnityEngine.Object.FindObjectOfType(typeof(VirtualPadLeftStick)) : UnityEngine.Object.FindObjectOfType<VirtualPadRightStick>();
-		Vector2 start = new Vector2(left ? 240 : 720, 200);
-		Engine.Touch(left ? 1 : 2, start, TouchPhase.Began);
-		for (int frame = 0; frame < seconds * 30 && !until(); frame++)
-		{
-			Vector3 d = Quaternion.Inverse(Quaternion.Euler(0, Camera.main.transform.eulerAngles.y, 0)) * toward();
-			Engine.Touch(left ? 1 : 2, start + new Vector2(d.x, d.z).normalized * stick.m_boundaryRadius, TouchPhase.Moved);
-			Engine.Frame();
-		}
-		Engine.Touch(left ? 1 : 2, start, TouchPhase.Ended);
-		Engine.Frame();
-	}
-
 	[Fact]
 	public void NewPlayerRunsTheTutorialStepsAndLandsInTheLobby()
 	{
@@ -30,12 +15,15 @@ public class TutorialTests : GameTest
 		Assert.Equal("TUTORIAL", Engine.CurrentScene);
 		RunUntil(() => Step == "Walk", 30, "the first message is read");
 		Transform hero = LocalPlayer.Instance.transform;
-		Hold(true, () => new Vector3(0, 0, 10) - hero.position, () => Step != "Walk", 10);
+		RunUntil(() => { Stick(1, new Vector3(0, 0, 10)); return Step != "Walk"; }, 10, "the hero walks to the marker");
+		Stick(1, null);
 		RunUntil(() => Step == "Switch", 10, "the marker is reached");
 		Tap("WEAPON_CHANGE");
 		Assert.Equal("Fire", Step);
 		RunUntil(() => Step == "Fight", 10, "the next message is read");
-		Hold(false, () => { Alien a = UnityEngine.Object.FindObjectsOfType<Alien>().Where(x => x.IsLive()).OrderBy(x => (x.transform.position - hero.position).sqrMagnitude).FirstOrDefault(); return a ? a.transform.position - hero.position : Vector3.forward; }, () => Step != "Fight", 30);
+		RunUntil(() => { Alien a = UnityEngine.Object.FindObjectsOfType<Alien>().Where(x => x.IsLive()).OrderBy(x => (x.transform.position - hero.position).sqrMagnitude).FirstOrDefault(); Stick(2, a ? a.transform.position : hero.position + Vector3.forward); return Step != "Fight"; }, 30, "the hero shoots the aliens");
+		Stick(2, null);
+		Engine.Frame();
 		Assert.Equal("Reload", Step);
 		// Surrender is refused: the notice comes up and play goes on.
 		Tap("OPTIONS");

@@ -1,10 +1,10 @@
 // Stand-in for the EZ GUI package: UIScrollList, ItemSnappedDelegate. Items (IUIListObject) are
 // placed under the list's transform in order along its orientation, itemSpacing apart (0: one
 // viewable extent apart, i.e. pages), from the list's origin (right for HORIZONTAL, down for
-// VERTICAL), shifted by the scroll. ScrollPosition (0..1) runs from the first item to the last
-// one at the origin. ScrollToItem moves there over the given time (at once for 0) and then calls
-// the item-snapped delegates with that item; CalcSnapItem does so for the item nearest the
-// current scroll, over minSnapDuration. No dragging.
+// VERTICAL), shifted by the scroll. ScrollPosition (0..1) runs from the first item at the origin
+// to the last one ending at the far end of the viewable area. ScrollToItem moves there over the
+// given time (at once for 0) and then calls the item-snapped delegates with that item;
+// CalcSnapItem does so for the item nearest the current scroll, over minSnapDuration. No dragging.
 // Layouts set: orientation, viewableArea, itemSpacing, minSnapDuration.
 using System.Collections.Generic;
 using UnityEngine;
@@ -58,9 +58,12 @@ public class UIScrollList : MonoBehaviour
 		if(item != null) AddItem(item);
 	}
 
+	// The item keeps its own scale in the list (the list may be scaled to nothing as it is filled).
 	public void AddItem(IUIListObject item)
 	{
+		Vector3 scale = item.gameObject.transform.localScale;
 		item.gameObject.transform.parent = transform;
+		item.gameObject.transform.localScale = scale;
 		item.SetList(this);
 		m_items.Add(item);
 		item.gameObject.SetActive(true);
@@ -149,17 +152,19 @@ public class UIScrollList : MonoBehaviour
 		if(item != null && m_snapDelegate != null) m_snapDelegate(item);
 	}
 
+	float Extent { get { return orientation == ORIENTATION.HORIZONTAL ? viewableArea.x : viewableArea.y; } }
+
 	float Step
 	{
 		get
 		{
 			if(itemSpacing > 0f) return itemSpacing;
-			float extent = orientation == ORIENTATION.HORIZONTAL ? viewableArea.x : viewableArea.y;
-			return extent > 0f ? extent : 1f;
+			return Extent > 0f ? Extent : 1f;
 		}
 	}
 
-	float Overflow { get { return Mathf.Max(0, m_items.Count - 1) * Step; } }
+	// How far the rows run past the view: at the end the last row ends where the view does.
+	float Overflow { get { return Mathf.Max(0f, m_items.Count * Step - Mathf.Max(Extent, Step)); } }
 
 	static IUIListObject ListObjectOf(GameObject go)
 	{

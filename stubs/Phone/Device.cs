@@ -106,7 +106,6 @@ namespace Phone
 			AppHasExpansionFile = false;
 			TnKAdCount = 3;
 			TnKPoints = 0;
-			TnKOfferPoints = 0;
 			TapjoyPoints = 0;
 			Store = new Store();
 			Calls.Clear();
@@ -409,7 +408,6 @@ namespace Phone
 		{
 			int points = TnKPoints;
 			TnKPoints = 0;
-			TnKOfferPoints = 0;
 			Send("OnWithdrawTnKPoints", points.ToString(CultureInfo.InvariantCulture));
 		}
 	}
