@@ -5,8 +5,8 @@
 // by a started, enabled control (controlIsEnabled, behaviour enabled, object active, collider if
 // any enabled); it runs the control's own change, then its value-changed delegates, then
 // scriptWithMethodToInvoke.Invoke(methodToInvoke, delay).
-// Layouts set: text, width, height, controlIsEnabled, scriptWithMethodToInvoke, methodToInvoke,
-// delay. A control brings a MeshRenderer (scripts hide it through renderer).
+// Layouts set: width, height, controlIsEnabled, scriptWithMethodToInvoke, methodToInvoke, delay.
+// A control brings a MeshRenderer (scripts hide it through renderer).
 using UnityEngine;
 
 public delegate void EZValueChangedDelegate(IUIObject obj);
@@ -18,7 +18,6 @@ public interface IUIObject
 [RequireComponent(typeof(MeshRenderer))]
 public abstract class AutoSpriteControlBase : MonoBehaviour, IUIObject
 {
-	public string text = "";
 	public float width;
 	public float height;
 	public MonoBehaviour scriptWithMethodToInvoke;

@@ -8,7 +8,7 @@
 // playAutomatically plays `clip` when the Animation becomes enabled and active with nothing playing.
 // CrossFade acts at once (no fading).
 // Layouts set: Animation clip (a name in clips stands for that clip), clips (AnimationClip[]: the
-// named states), playAutomatically, wrapMode; AnimationClip name, length, wrapMode, frameRate, events (AnimationEvent[] with time,
+// named states), playAutomatically, wrapMode; AnimationClip name, length, wrapMode, events (AnimationEvent[] with time,
 // functionName, stringParameter, floatParameter, intParameter, objectReferenceParameter).
 using System;
 using System.Collections.Generic;
@@ -35,7 +35,6 @@ namespace UnityEngine
 		public AnimationClip() { }
 
 		public float length { get; internal set; }
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
 		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
 	}

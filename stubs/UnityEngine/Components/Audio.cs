@@ -1,13 +1,13 @@
 // Stand-in for the Unity engine (UnityEngine.AudioSource, AudioClip, AudioListener,
 // AudioRolloffMode): silent playback state. Play() plays `clip` from the start; each frame
-// (EngineHooks.Frame) a playing source's time advances by the unscaled frame time
-// times |pitch| (audio ignores Time.timeScale, as in Unity); a clip that is not looped stops at its
-// length, a looped one wraps. Disabling the source or deactivating its object stops it. playOnAwake
-// plays the clip when the source becomes enabled and active. PlayOneShot and PlayClipAtPoint leave no
+// (EngineHooks.Frame) a playing source's time advances by the unscaled frame time (audio
+// ignores Time.timeScale, as in Unity); a clip that is not looped stops at its length, a looped one
+// wraps. Disabling the source or deactivating its object stops it. A source plays its clip when it
+// becomes enabled and active (Unity's default playOnAwake). PlayOneShot and PlayClipAtPoint leave no
 // state (isPlaying only follows Play, as in Unity); they and Play of a clip that is not looped go to the
 // host's record, Engine.EffectsPlayed.
-// Layouts set: AudioSource clip, loop, volume, pitch, mute, playOnAwake, minDistance, maxDistance,
-// rolloffMode; AudioClip name, length.
+// Layouts set: AudioSource clip, loop, volume, mute, minDistance, maxDistance, rolloffMode; AudioClip
+// name, length.
 using System.Collections.Generic;
 using System.Globalization;
 
@@ -32,9 +32,7 @@ namespace UnityEngine
 		[SerializeField] AudioClip m_audioClip;
 		[SerializeField] bool m_Loop;
 		[SerializeField] float m_Volume = 1f;
-		[SerializeField] float m_Pitch = 1f;
 		[SerializeField] bool m_Mute;
-		[SerializeField] bool m_PlayOnAwake = true;
 		[SerializeField] float m_MinDistance = 1f;
 		[SerializeField] float m_MaxDistance = 500f;
 		[SerializeField] AudioRolloffMode m_RolloffMode;
@@ -45,9 +43,7 @@ namespace UnityEngine
 		public AudioClip clip { get { return m_audioClip; } set { m_audioClip = value; } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
 		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-		public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
 		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
-		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
 		public float minDistance { get { return m_MinDistance; } set { m_MinDistance = value; } }
 		public float maxDistance { get { return m_MaxDistance; } set { m_MaxDistance = value; } }
 		public AudioRolloffMode rolloffMode { get { return m_RolloffMode; } set { m_RolloffMode = value; } }
@@ -97,14 +93,14 @@ namespace UnityEngine
 			{
 				if(!s.enabled) continue;
 				live.Add(s);
-				if(!s_live.Contains(s) && s.m_PlayOnAwake && s.m_audioClip != null && !s.m_playing) s.Play();
+				if(!s_live.Contains(s) && s.m_audioClip != null && !s.m_playing) s.Play();
 			}
 			s_live = live;
 			float real = Time.timeScale > 0f ? dt / Time.timeScale : Time.fixedDeltaTime;
 			foreach(AudioSource s in new List<AudioSource>(s_playing))
 			{
 				if(!live.Contains(s) || s.m_audioClip == null) { s.Stop(); continue; }
-				s.m_time += real * Mathf.Abs(s.m_Pitch);
+				s.m_time += real;
 				float length = s.m_audioClip.length;
 				if(s.m_Loop) { if(length > 0f) s.m_time = Mathf.Repeat(s.m_time, length); }
 				else if(s.m_time >= length) s.Stop();

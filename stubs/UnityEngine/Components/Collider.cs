@@ -1,11 +1,10 @@
-// Stand-in for the Unity engine (UnityEngine.Collider, SphereCollider, BoxCollider, CapsuleCollider,
-// MeshCollider): plain shapes in world space for the physics stand-in. A sphere is its radius times
-// the largest lossy scale around TransformPoint(center); a capsule is a segment along its direction
-// with that radius; a box (and a mesh collider, from its mesh's bounds) is axis-aligned in world space,
-// size times the lossy scale, rotation ignored.
-// Layouts set: all colliders enabled, isTrigger; SphereCollider radius, center; BoxCollider size,
-// center; CapsuleCollider radius, height, direction (0 = X, 1 = Y, 2 = Z), center; MeshCollider
-// sharedMesh.
+// Stand-in for the Unity engine (UnityEngine.Collider, SphereCollider, BoxCollider, CapsuleCollider):
+// plain shapes in world space for the physics stand-in. A sphere is its radius times the largest
+// lossy scale around TransformPoint(center); a capsule is a segment along its direction with that
+// radius; a box is axis-aligned in world space around the object's position, size times the lossy
+// scale, rotation ignored.
+// Layouts set: all colliders enabled, isTrigger; SphereCollider radius, center; BoxCollider size;
+// CapsuleCollider radius, height, direction (0 = X, 1 = Y, 2 = Z), center.
 using System;
 
 namespace UnityEngine
@@ -87,27 +86,12 @@ namespace UnityEngine
 	public class BoxCollider : Collider
 	{
 		[SerializeField] Vector3 m_Size = Vector3.one;
-		[SerializeField] Vector3 m_Center;
 
 		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 
 		internal override Shape GetShape()
 		{
-			return Shape.Box(transform.TransformPoint(m_Center), Vector3.Scale(Abs(m_Size), Abs(transform.lossyScale)));
-		}
-	}
-
-	public class MeshCollider : Collider
-	{
-		[SerializeField] Mesh m_SharedMesh;
-
-		public Mesh sharedMesh { get { return m_SharedMesh; } set { m_SharedMesh = value; } }
-
-		internal override Shape GetShape()
-		{
-			Bounds b = m_SharedMesh != null ? m_SharedMesh.bounds : new Bounds();
-			return Shape.Box(transform.TransformPoint(b.center), Vector3.Scale(b.size, Abs(transform.lossyScale)));
+			return Shape.Box(transform.position, Vector3.Scale(Abs(m_Size), Abs(transform.lossyScale)));
 		}
 	}
 

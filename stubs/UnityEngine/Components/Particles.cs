@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine.ParticleSystem, ParticleEmitter): no particles are drawn;
 // their count and play state follow game time (Time.time). A ParticleSystem plays from Play() (with
 // its child systems) until Stop(), or, when not looping, until duration + startLifetime has passed.
-// A legacy ParticleEmitter emits (minEmission + maxEmission) / 2 particles a second while `emit` is on
-// (from its first use) and each lives maxEnergy seconds, which gives particleCount.
-// Layouts set: ParticleSystem enableEmission, startLifetime, duration, loop; ParticleEmitter emit,
-// minEnergy, maxEnergy, minEmission, maxEmission.
+// A legacy ParticleEmitter emits 50 particles a second while `emit` is on (from its first use) and
+// each lives 3 seconds (Unity's defaults), which gives particleCount.
+// Layouts set: ParticleSystem enableEmission, startLifetime, duration, loop; ParticleEmitter emit.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -44,19 +43,11 @@ namespace UnityEngine
 
 	public sealed class ParticleEmitter : Component
 	{
+		const float Energy = 3f, Emission = 50f;
 		[SerializeField] bool m_Emit = true;
-		[SerializeField] float m_MinEnergy = 3f;
-		[SerializeField] float m_MaxEnergy = 3f;
-		[SerializeField] float m_MinEmission = 50f;
-		[SerializeField] float m_MaxEmission = 50f;
 
 		// Emission spans in game time (x = start, y = end; +infinity while emitting).
 		List<Vector2> m_spans;
-
-		public float minEnergy { get { return m_MinEnergy; } set { m_MinEnergy = value; } }
-		public float maxEnergy { get { return m_MaxEnergy; } set { m_MaxEnergy = value; } }
-		public float minEmission { get { return m_MinEmission; } set { m_MinEmission = value; } }
-		public float maxEmission { get { return m_MaxEmission; } set { m_MaxEmission = value; } }
 
 		public bool emit
 		{
@@ -75,11 +66,11 @@ namespace UnityEngine
 		{
 			get
 			{
-				float now = Time.time, from = now - m_MaxEnergy, count = 0f;
+				float now = Time.time, from = now - Energy, count = 0f;
 				List<Vector2> spans = Spans;
 				spans.RemoveAll(s => s.y < from);
 				foreach(Vector2 s in spans) count += Mathf.Max(0f, Mathf.Min(s.y, now) - Mathf.Max(s.x, from));
-				return Mathf.CeilToInt(count * (m_MinEmission + m_MaxEmission) * 0.5f);
+				return Mathf.CeilToInt(count * Emission);
 			}
 		}
 

@@ -6,8 +6,8 @@
 // SkinnedMeshRenderer) through the transform; else a unit cube scaled by the lossy scale at the
 // object's position.
 // Layouts set: Renderer enabled, sharedMaterial / sharedMaterials, castShadows, receiveShadows;
-// MeshFilter and SkinnedMeshRenderer sharedMesh; Mesh name, subMeshCount, vertices; Material name,
-// shader, color, mainTexture; Texture name, width, height; Light intensity, color, range.
+// MeshFilter and SkinnedMeshRenderer sharedMesh; Mesh name, subMeshCount; Material name, shader,
+// color, mainTexture; Texture name, width, height; Light intensity.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -150,7 +150,6 @@ namespace UnityEngine
 
 		public Mesh() { }
 
-		public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = (Vector3[])value.Clone(); RecalculateBounds(); } }
 		public Color[] colors { get { return (Color[])m_colors.Clone(); } set { m_colors = (Color[])value.Clone(); } }
 		public int vertexCount { get { return m_vertices.Length; } }
 		public int subMeshCount { get; set; } = 1;
@@ -274,11 +273,7 @@ namespace UnityEngine
 	public sealed class Light : Behaviour
 	{
 		[SerializeField] float m_Intensity = 1f;
-		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] float m_Range = 10f;
 
 		public float intensity { get { return m_Intensity; } set { m_Intensity = value; } }
-		public Color color { get { return m_Color; } set { m_Color = value; } }
-		public float range { get { return m_Range; } set { m_Range = value; } }
 	}
 }

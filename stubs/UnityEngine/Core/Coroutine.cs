@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's coroutines (UnityEngine.YieldInstruction, Coroutine,
-// WaitForSeconds, WaitForFixedUpdate, WaitForEndOfFrame, AsyncOperation): a coroutine runs at once
+// WaitForSeconds, WaitForFixedUpdate, AsyncOperation): a coroutine runs at once
 // up to its first yield, then EngineCore's frame loop resumes it in the phase its yield asks for
 // (null: next frame's Update; WaitForSeconds: scaled game time; WWW/AsyncOperation: when done;
 // a nested IEnumerator or Coroutine: when that one ends). Deactivating or destroying the owner's
@@ -19,18 +19,16 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_isDone;
 		public bool isDone { get { return m_isDone; } }
-		public float progress { get { return m_isDone ? 1f : 0f; } }
 	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal const int FixedPhase = 0, UpdatePhase = 1, EndOfFramePhase = 2;
+		internal const int FixedPhase = 0, UpdatePhase = 1;
 		internal static readonly List<Coroutine> s_all = new List<Coroutine>();
 		static int s_tick;
 
@@ -122,7 +120,6 @@ namespace UnityEngine
 		bool Ready(int phase)
 		{
 			if(m_wait is WaitForFixedUpdate) return phase == FixedPhase;
-			if(m_wait is WaitForEndOfFrame) return phase == EndOfFramePhase;
 			if(phase != UpdatePhase) return false;
 			if(m_wait is Coroutine child) return child.m_done;
 			if(m_frame >= Time.frameCount) return false;

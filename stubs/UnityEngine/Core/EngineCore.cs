@@ -262,7 +262,6 @@ namespace UnityEngine
 				Broadcast("LateUpdate");
 				Broadcast("OnGUI");
 				ProcessDestroys();
-				Coroutine.Process(Coroutine.EndOfFramePhase);
 				if(s_pendingScene != null)
 				{
 					string name = s_pendingScene;
