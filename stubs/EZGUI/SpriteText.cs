@@ -1,5 +1,5 @@
 // Stand-in for the EZ GUI package: SpriteText, a text label. Nothing is drawn; the text is kept for
-// the scripts and the screen dump. Layouts set: text.
+// the scripts and the screen dump.
 using UnityEngine;
 
 public class SpriteText : MonoBehaviour
