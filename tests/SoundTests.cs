@@ -57,11 +57,14 @@ public class SoundTests : GameTest
 	}
 
 	[Fact]
-	public void TheHudButtonsAndTheConversationPlayTheirEffectsAtTheEffectVolume()
+	public void TheHudButtonsTheConversationAndTheGunPlayTheirEffectsAtTheEffectVolume()
 	{
 		SignIn();
 		Assert.Equal("TUTORIAL", Engine.CurrentScene);
 		RunUntil(() => Engine.EffectsPlayed.Contains("conversation 0.75"), 5, "the conversation's effect");
+		RunUntil(() => LocalPlayer.Instance.IsControllable, 3, "the hero takes the sticks");
+		RunUntil(() => { Stick(2, LocalPlayer.Instance.transform.position + Vector3.forward); return Engine.EffectsPlayed.Contains("pistol_fire 0.75"); }, 1, "the pistol's firing effect");
+		Stick(2, null);
 		Tap("WEAPON_CHANGE");
 		Tap("RELOAD");
 		Assert.Contains("weapon_change 0.75", Engine.EffectsPlayed);
