@@ -106,6 +106,7 @@ namespace Phone
 			AppHasExpansionFile = false;
 			TnKAdCount = 3;
 			TnKPoints = 0;
+			TnKOfferPoints = 0;
 			TapjoyPoints = 0;
 			Store = new Store();
 			Calls.Clear();
