@@ -93,7 +93,7 @@ public class PlayTests : GameTest
 		Tap("WEAPON_CHANGE");
 		Engine.Run(1);
 		Assert.Equal("WP000000", WeaponInHand);
-		Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(Notification)), n => ((Notification)n).m_text == TextManager.Instance.Get("SYSTEM_ERROR_EMPTY_BULLET") && EZGUIHost.OnScreen(((Notification)n).gameObject));
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<Notification>(), n => n.m_text == TextManager.Instance.Get("SYSTEM_ERROR_EMPTY_BULLET") && EZGUIHost.OnScreen(n.gameObject));
 	}
 
 	[Fact]
