@@ -45,6 +45,7 @@ public class AIStateAttackFrameThrower : AIStateAttackRange
 	protected override void StopImmediatelyAttack()
 	{
 		base.StopImmediatelyAttack();
+		m_throw = false;
 		if( null != m_particleSystem ) {
 			m_particleSystem.enableEmission = false;
 		}
