@@ -53,7 +53,7 @@ public class AIStateAttackSelfDestruct : AIStateAttack
 			}
 		} else {
 			Vector3 position = m_projectileSpawnPoint.position;
-			Vector3 myRotation = new Vector3( 0.0f, m_projectileSpawnPoint.localEulerAngles.y, 0.0f );
+			Vector3 myRotation = new Vector3( 0.0f, m_projectileSpawnPoint.eulerAngles.y, 0.0f );
 			myRotation += new Vector3( 0.0f, Random.Range(-10.0f, 10.0f), 0.0f );
 			GameObject newProjectile = ObjectPoolManager.Spawn( m_projectilePrefab, position, Quaternion.Euler( myRotation ) );
 			Explosive projectile = newProjectile.GetComponent<Explosive>();
