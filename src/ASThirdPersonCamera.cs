@@ -175,7 +175,7 @@ public class ASThirdPersonCamera : ASCamera
 	{
 		base.Top();
 
-		m_freeMode			= true;
+		m_freeMode			= false;
 		m_offsetToTarget	= m_playTOffsetToTarget;
 		m_localRotate		= m_playTLocalRotate;
 	}
