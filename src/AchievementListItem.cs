@@ -144,9 +144,9 @@ public class AchievementListItem : ClippedListItemContainer
 		// buck
 		if (m_latestBuck < LocalPlayerInfo.Instance.Buck)
 		{
-			// This overwrites the coin result, so only the buck check decides the flag when both
+			// This combines with the coin result, so either check can set the flag when both
 			// totals grew.
-			modified = 0 < AchievementManager.Instance.CheckWithAdd("BUCK", LocalPlayerInfo.Instance.Buck - m_latestBuck);
+			modified |= 0 < AchievementManager.Instance.CheckWithAdd("BUCK", LocalPlayerInfo.Instance.Buck - m_latestBuck);
 		}
 		
 		// send to torlatra
