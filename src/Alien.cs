@@ -86,9 +86,8 @@ public class Alien : Enemy {
 		
 		Minimap.Remove(gameObject);
 
-		// m_info is read here without a null check, so an unknown m_refId leaves nothing to read
-		// at death.
-		if(null != LocalPlayer.Instance && 0 < m_info.m_exp) {
+		// m_info is null when m_refId is unknown, so experience is only given when info exists.
+		if(null != LocalPlayer.Instance && null != m_info && 0 < m_info.m_exp) {
 			LocalPlayer.Instance.AddExp(AlienInfoManager.Instance.CalculateExp(m_info.m_exp));
 		}
 		
@@ -101,7 +100,8 @@ public class Alien : Enemy {
 			}
 		}
 
-		AchievementManager.Instance.CheckWithAdd("KILLING_"+m_info.m_group, 1);
+		if(null != m_info)
+			AchievementManager.Instance.CheckWithAdd("KILLING_"+m_info.m_group, 1);
 		
 		base.OnDie(killer, immediately);
 	}
