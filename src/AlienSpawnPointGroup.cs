@@ -133,7 +133,7 @@ public class AlienSpawnPointGroup : MonoBehaviour, ISimpleTarget
         
         if (false == enabled && 
             false == m_activated && 
-            0 < m_prefabs.Length && 
+            (0 < m_prefabs.Length || 0 < m_requiredPrefabs.Length) && 
             other.gameObject.tag == "Player")
         {
             m_target = other.gameObject;
