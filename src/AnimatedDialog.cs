@@ -85,6 +85,8 @@ public class AnimatedDialog : MonoBehaviour
 	
 	public virtual void Close()
 	{
+		m_state = DlgState.END;
+
 		if ( null != m_closeSoundClip )
 		{
 			AudioSystem.Instance.PlayEffect(m_closeSoundClip);
