@@ -49,9 +49,9 @@ public abstract class AudioElement : MonoBehaviour
 
     public bool IsPlaying(AudioClip audioClip)
     {
-        // Compares only the assigned clip, not whether the source is actually playing; throws if
+        // Compares only the assigned clip, not whether the source is actually playing; false if
         // no clip has been assigned yet.
-        return m_audioSource.clip.Equals(audioClip);
+        return null != m_audioSource.clip && m_audioSource.clip.Equals(audioClip);
     }
 
     public virtual void Play(bool withFading)
@@ -124,10 +124,9 @@ public abstract class AudioElement : MonoBehaviour
 
     public virtual void Stop(bool withFading)
     {
-        if (null != m_audioSource)
+        if (null != m_audioSource && !withFading)
         {
-            // The source stops at once, so a fade-out only ramps the volume of a silent source;
-            // its effect is the completion callback a second later.
+            // Without fading the source stops at once; a fade-out stops it when the fade completes.
             m_audioSource.Stop();
         }
 
@@ -190,7 +189,10 @@ public abstract class AudioElement : MonoBehaviour
 
         m_fadeType = Fade.NONE;
 
-        m_audioSource.volume = CalculateVolume(m_curVolume);
+        if (null != m_audioSource)
+        {
+            m_audioSource.volume = CalculateVolume(m_curVolume);
+        }
     }
 
     protected virtual void Update()
@@ -207,6 +209,10 @@ public abstract class AudioElement : MonoBehaviour
         {
             // Disabled before the callback so a subclass may destroy the object from within it.
             enabled = false;
+            if (Fade.FADE_OUT == m_fadeType && null != m_audioSource)
+            {
+                m_audioSource.Stop();
+            }
             OnFadingCompleted(m_fadeType);
             return;
         }
@@ -220,7 +226,10 @@ public abstract class AudioElement : MonoBehaviour
             m_curVolume = m_baseVolume * (1.0f - progressRate);
         }
 
-        m_audioSource.volume = CalculateVolume(m_curVolume);
+        if (null != m_audioSource)
+        {
+            m_audioSource.volume = CalculateVolume(m_curVolume);
+        }
     }
 
 }
