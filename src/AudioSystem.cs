@@ -213,6 +213,13 @@ public class AudioSystem : MonoBehaviour
                     m_curMusic.Stop(true);
                 }
 
+                if (null != m_curBridge)
+                {
+                    AudioMusic bridge = m_curBridge;
+                    m_curBridge = null;
+                    bridge.Stop(true);
+                }
+
                 m_curMusic = audioMusic;
                 m_curMusic.Play(true);
             }
@@ -225,7 +232,12 @@ public class AudioSystem : MonoBehaviour
                     m_curMusic.Stop(true);
                 }
 
+                AudioMusic prevBridge = m_curBridge;
                 m_curBridge = audioMusic;
+                if (null != prevBridge)
+                {
+                    prevBridge.Stop(true);
+                }
                 m_curBridge.Play(true);
             }
         }
@@ -250,7 +262,7 @@ public class AudioSystem : MonoBehaviour
                 m_curMusic.Play(true);
             }
         }
-        else if (null == m_curBridge)
+        else if (null == m_curBridge || m_curMusic != music)
         {
             // 브리지(후속곡)가 아닐 경우에만 삭제
             GameObject.Destroy(music.gameObject);
