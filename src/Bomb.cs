@@ -57,7 +57,7 @@ public class Bomb : Entity {
 			
 			if(0f < m_delay) {
 				Invoke("DropBombs", m_delay);
-			} else m_activate = m_activateAtStart;
+			} else if(m_activateAtStart) DropBombs();
 		}
 		
 		
