@@ -16,8 +16,8 @@ public class ClippedListItemContainer : UIListItemContainer
     private bool m_initClipping = false;
     private ClippedScrollList m_clippedScrollList = null;
     /// <summary>
-    /// Items sharing a texture share one clip material, so each distinct texture gets only one new
-    /// material.
+    /// Items sharing a texture and shader share one clip material, so each distinct pair gets only
+    /// one new material.
     /// </summary>
     private Dictionary<Texture2D, Material> m_textureToClipMaterialTable = new Dictionary<Texture2D, Material>();
     /// <summary>
@@ -63,11 +63,11 @@ public class ClippedListItemContainer : UIListItemContainer
         if (!m_textureToClipMaterialTable.ContainsKey(txt))
         {
             m_textureToClipMaterialTable.Add(txt, mat);
+        }
 
-            if (m_clipMaterialList.IndexOf(mat) == -1)
-            {
-                m_clipMaterialList.Add(mat);
-            }
+        if (m_clipMaterialList.IndexOf(mat) == -1)
+        {
+            m_clipMaterialList.Add(mat);
         }
     }
 
@@ -78,18 +78,19 @@ public class ClippedListItemContainer : UIListItemContainer
             Texture2D oldTexture = renderer.sharedMaterial.mainTexture as Texture2D;
             if (null != oldTexture)
             {
-                if (!m_textureToClipMaterialTable.ContainsKey(oldTexture))
+                Material clipMaterial = m_clipMaterialList.Find(mat => mat.mainTexture == oldTexture && mat.shader.name == shaderName);
+                if (null == clipMaterial)
                 {
-                    Material oldMaterial = renderer.material;
-                    renderer.material = new Material(Shader.Find(shaderName));
-                    renderer.material.mainTexture = oldTexture;
-                    renderer.material.CopyPropertiesFromMaterial(oldMaterial);
+                    clipMaterial = new Material(Shader.Find(shaderName));
+                    clipMaterial.mainTexture = oldTexture;
+                    clipMaterial.CopyPropertiesFromMaterial(renderer.sharedMaterial);
+                    renderer.sharedMaterial = clipMaterial;
 
-                    AddClipMaterial(oldTexture, renderer.material);
+                    AddClipMaterial(oldTexture, clipMaterial);
                 }
                 else
                 {
-                    renderer.material = m_textureToClipMaterialTable[oldTexture];
+                    renderer.sharedMaterial = clipMaterial;
                 }
             }
         }
@@ -130,10 +131,15 @@ public class ClippedListItemContainer : UIListItemContainer
         }
         else
         {
+            List<Material> oldClipMaterials = new List<Material>(m_clipMaterialList);
             m_textureToClipMaterialTable.Clear();
             m_clipMaterialList.Clear();
             m_initClipping = true;
             AddClippingTarget(gameObject);
+            foreach (Material oldMat in oldClipMaterials)
+            {
+                Destroy(oldMat);
+            }
         }
     }
 
