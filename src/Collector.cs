@@ -33,15 +33,19 @@ public class Collector : Helper {
 	}
 	
 	protected override void OnDestroy() {
-		s_instance = null;
+		if(s_instance == this) {
+			s_instance = null;
+		}
 		
 		base.OnDestroy();
 	}
 	
 	public override void ImmDestroy() {
-		// Cleared both here and in OnDestroy, so IsActivated turns false as soon as the Collector
-		// goes.
-		s_instance = null;
+		// Cleared both here and in OnDestroy, so IsActivated turns false as soon as the tracked
+		// Collector goes.
+		if(s_instance == this) {
+			s_instance = null;
+		}
 		
 		base.ImmDestroy();
 	}
