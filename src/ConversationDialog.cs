@@ -95,6 +95,7 @@ public class ConversationDialog : MonoBehaviour
 
         // The PlayMaker action is notified only after the close animation, so the story waits for
         // it.
+        m_fsmMessage = null;
         if (null != fsmMessage)
         {
             fsmMessage.OnCompletedShowMessage();
@@ -108,12 +109,20 @@ public class ConversationDialog : MonoBehaviour
             gameObject.SetActive(true);
         }
 
-        // A new message does not stop a running one; both coroutines keep running.
+        // A new message stops a running one; its action, unless it shows the new one as well, is
+        // notified first so the order is kept.
+        StopAllCoroutines();
+        if (null != m_fsmMessage && fsmMessage != m_fsmMessage)
+        {
+            m_fsmMessage.OnCompletedShowMessage();
+        }
+        m_fsmMessage = fsmMessage;
         s_instance.StartCoroutine(_ShowMessage(stringId, fsmMessage));
     }
 
     public void Close()
     {
+        m_fsmMessage = null;
         if (true == gameObject.activeSelf)
         {
             gameObject.SetActive(false);

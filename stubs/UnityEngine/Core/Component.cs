@@ -53,5 +53,6 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine, null); }
 		public void StopCoroutine(string methodName) { Coroutine.Stop(this, methodName); }
+		public void StopAllCoroutines() { Coroutine.Stop(this, null); }
 	}
 }
