@@ -315,7 +315,7 @@ public class Creature : Entity, IDestroyTarget {
 
         if (null == m_rigidBody || m_lockMovement) {
 			if (null != m_navMeshAgent && false == m_navMeshAgent.updateRotation) {
-				if (0.0F != m_facingDirection.x && 0.0F != m_facingDirection.y) {
+				if (Vector3.zero != m_facingDirection) {
                     m_transform.rotation = Quaternion.Slerp(m_transform.rotation, Quaternion.LookRotation(m_facingDirection), (Time.deltaTime * RIGID_BODY_MAX_MASS));
                 }
 			}
@@ -514,6 +514,7 @@ public class Creature : Entity, IDestroyTarget {
 				if (_movDirection.sqrMagnitude < NAVIGATION_VALID_RADIUS_CHECKER) {
 					m_pathRoutePoint++;
 					if (m_pathRoutePoint >= m_navMeshRoutePoints.Count) {
+						m_pathRoutePoint = -1;
 						OnArriveAtDestination();
 					}
 				}
@@ -967,7 +968,7 @@ public class Creature : Entity, IDestroyTarget {
 		m_destroyChecker = checker;
 	}
 	public void OnUnlockedByDestroyChecker(IDestroyChecker checker) {
-		m_destroyChecker = checker;
+		m_destroyChecker = null;
 	}
 	public bool IsAladyCheckingByDestroyChecker() {
 		return (null != m_destroyChecker) ? true : false;
