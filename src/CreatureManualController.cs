@@ -19,7 +19,7 @@ public class CreatureManualController : CreatureController
 	private Vector3		m_movementForward;	
 	private Vector3		m_movementRight;
 	private Plane		m_movementPlane;
-	private float		m_cameraRotation = 0;
+	private float		m_cameraRotation = float.NaN;
 
 	/*
 	 * 暂停输入
