@@ -107,6 +107,7 @@ public class Dialog : MonoBehaviour
             if (!m_present)
             {
                 // Shows after a 0.25 s delay unless a call to Open has already shown it.
+                m_visible = true;
                 Invoke("Present", 0.25f);
             }
         }
