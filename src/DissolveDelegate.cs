@@ -31,11 +31,13 @@ public class DissolveDelegate : MonoBehaviour {
 			m_targetRenderer = m_creature.m_renderer;
 			if(null != m_targetRenderer) {
 				m_defaultMaterial = m_targetRenderer.material;
+				m_dissolveMaterial.SetTexture("_MainTex", m_defaultMaterial.mainTexture);
 			}
-			m_dissolveMaterial.SetTexture("_MainTex", m_defaultMaterial.mainTexture);
 		}
 		
-		m_targetRenderer.material = m_defaultMaterial;
+		if(null != m_targetRenderer) {
+			m_targetRenderer.material = m_defaultMaterial;
+		}
 	}
 		
 	void OnDestroy() {
@@ -44,6 +46,11 @@ public class DissolveDelegate : MonoBehaviour {
 
 	void Update () {
 		if(m_dissolving) {
+			if(null == m_targetRenderer) {
+				enabled = false;
+				m_creature.ImmDestroy();
+				return;
+			}
 			// The slice amount only decreases, so the dissolve value falls from 0.65 over time.
 			m_dissolveSliceAmount -= Time.deltaTime * DISSOLVE_SPEED;
 			// Mathf.Sin(0.9f) is about 0.78, so the value drops from 0.65 to 0.2 after about 0.45
