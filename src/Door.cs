@@ -103,6 +103,7 @@ public class Door : MonoBehaviour {
 			m_animation.Play(m_closeAniClip.name);
 		}
 		// Collision comes back on as soon as closing starts, not when the clip ends.
+		base.CancelInvoke("_disableCollider");
 		m_collider.enabled = true;
 	}
 }
