@@ -70,9 +70,10 @@ public class Downloader : MonoBehaviour {
 	private void OnApplicationPause(bool pauseStatus) {
 		if(false == pauseStatus) {
 			if(this.m_downloadStarted) {
-				// Only starts loading once the main OBB is present. Several resumes after it
-				// appears could each start another loadLevel coroutine.
+				// Only starts loading once the main OBB is present. The flag is cleared, so later
+				// resumes do not start another loadLevel coroutine.
 				if(false == string.IsNullOrEmpty(GooglePlayDownloader.GetMainOBBPath(this.m_expPath))) {
+					this.m_downloadStarted = false;
 					StartCoroutine(loadLevel());
 				}
 			}
@@ -101,17 +102,17 @@ public class Downloader : MonoBehaviour {
 		// tap prompt is never shown.
 		WWW www = WWW.LoadFromCacheOrDownload(
 			"file://" + mainOBBPath, 0);
-		if(string.IsNullOrEmpty(www.error)) {
-			while(false == www.isDone) {
-				if(null != m_progressGroup) {
-					// Bar width follows progress. For example, a back width of 200 at progress 0.4
-					// gives a bar width of 80.
-					m_progressBar.width = m_progressBack.width * www.progress;
-				}
-
-				yield return null;
+		while(false == www.isDone) {
+			if(null != m_progressGroup) {
+				// Bar width follows progress. For example, a back width of 200 at progress 0.4
+				// gives a bar width of 80.
+				m_progressBar.width = m_progressBack.width * www.progress;
 			}
 
+			yield return null;
+		}
+
+		if(string.IsNullOrEmpty(www.error)) {
 			Debug.Log("LOADING COMPLETED FROM OBB");
 
 			Hashtable scaleHHt = new Hashtable();
