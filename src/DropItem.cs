@@ -120,7 +120,10 @@ public class DropItem : Entity
 	/// </summary>
 	public override bool OnDamage(Creature assailant, int amount, Vector3 position, Vector3 fromDirection)
 	{
-		OnAcquiredByPlayer(LocalPlayer.Instance);
+		if(!m_isAcquired)
+		{
+			OnAcquiredByPlayer(LocalPlayer.Instance);
+		}
 		return true;
 	}
 
