@@ -67,6 +67,7 @@ public class EffectiveSprite : MonoBehaviour
         if( !m_active || force )
         {
             m_active = true;
+            CancelInvoke("OnEndInactiveAnimation");
 
             // active child sprites.
             if (m_activateImage)
@@ -127,6 +128,7 @@ public class EffectiveSprite : MonoBehaviour
         {
             m_animation.Play(m_inactiveClip.name);
             Invoke("OnEndInactiveAnimation", m_inactiveClip.length);
+            m_active = false;
         }
         else
         {
