@@ -91,9 +91,9 @@ public class FadeController : MonoBehaviour
 		m_animation[m_fadeInClip.name].speed = time;
 		m_animation.Play(m_fadeInClip.name);
 
-		// The wait uses the clip length at normal speed, so the camera is turned off on that
-		// schedule whatever speed was set.
-		Invoke("OnCompletedFadeIn", m_fadeInClip.length);
+		// The wait is the clip length divided by the playback speed, so the camera is turned off
+		// when the clip actually ends.
+		Invoke("OnCompletedFadeIn", m_fadeInClip.length / time);
 	}
 
 	private void OnCompletedFadeIn()
