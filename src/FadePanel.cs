@@ -111,7 +111,7 @@ public class FadePanel : MonoBehaviour
         float currentTime = Time.time;
 	    // A time of zero goes straight to the target colour on the first frame, so there is no
 	    // division by zero.
-	    if (currentTime - m_fadeStartTime <= m_fadeTime)
+	    if (currentTime - m_fadeStartTime < m_fadeTime)
         {
             float rate = (currentTime - m_fadeStartTime) / m_fadeTime;
             
