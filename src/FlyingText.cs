@@ -68,6 +68,7 @@ public class FlyingText : MonoBehaviour
 		
 		m_transform.position = CalcPosition(m_position);
 		m_transform.localScale = Vector3.zero;
+		m_activateTime = Time.time;
 		
 		// Successive texts alternate drifting left and right.
 		m_direction = s_direction;
