@@ -40,10 +40,6 @@ public class GoodsListController : MonoBehaviour
     }
 
     private UnityEngine.Camera m_uiCamera;
-    /// <summary>
-    /// The starting filter only has to differ from the first filter selected, or
-    /// UpdateGoodsList(filter) would return early.
-    /// </summary>
     private ItemInfo.Group m_befFilter;
     private ItemInfo.Group m_filter = ItemInfo.Group.WEAPON;
 
@@ -186,12 +182,12 @@ public class GoodsListController : MonoBehaviour
     }
 
     /// <summary>
-    /// Selecting the current filter again is ignored. Otherwise the list scales out, and the 0.6 s
-    /// delay lets the 0.5 s hide tween finish before rebuilding.
+    /// Selecting the current filter again is ignored once the list holds rows. Otherwise the list
+    /// scales out, and the 0.6 s delay lets the 0.5 s hide tween finish before rebuilding.
     /// </summary>
     public void UpdateGoodsList(ItemInfo.Group filter)
     {
-        if (m_filter == filter)
+        if (m_filter == filter && 0 < m_scrollList.Count)
         {
             return;
         }
