@@ -248,8 +248,8 @@ public class GoodsListItem : MonoBehaviour
         enabled = true;
         m_used = true;
         m_goods = goods;
-        // The owned item is looked up once here and drives UpdateAttributes, while UpdateStatus
-        // looks it up again fresh.
+        // The owned item is looked up here and again on every UpdateStatus, which keeps
+        // UpdateAttributes current.
         m_item = LocalPlayerInfo.Instance.FindItemWithRefId(goods.m_item.m_id);
         if (null != m_goods.m_item.m_iconPrefab)
         {
@@ -297,6 +297,7 @@ public class GoodsListItem : MonoBehaviour
         UpdateInfo();
 
         Item item = LocalPlayerInfo.Instance.FindItemWithRefId(m_goods.m_item.m_id);
+        m_item = item;
         if (item == null)
         {
             m_statusText.gameObject.SetActive(false);
