@@ -878,7 +878,7 @@ public class GoodsOrderDialog : Dialog
         // Each weapon slot holding an EXHEAVY weapon is swapped for the highest-level non-EXHEAVY
         // weapon that is not yet equipped. The slots are filled in turn, so slot 2 cannot take the
         // item just put in slot 1.
-        if (info.m_type == WeaponInfo.Type.EXHEAVY)
+        if (null != info && info.m_type == WeaponInfo.Type.EXHEAVY)
         {
             foreach (Item item in items)
             {
@@ -901,7 +901,7 @@ public class GoodsOrderDialog : Dialog
 
         info = LocalPlayerInfo.Instance.GetEquippedWeaponInfo(2);
 
-        if (info.m_type == WeaponInfo.Type.EXHEAVY)
+        if (null != info && info.m_type == WeaponInfo.Type.EXHEAVY)
         {
             equipItem = null;
 
@@ -1001,8 +1001,8 @@ public class GoodsOrderDialog : Dialog
                 WeaponInfo weaponInfo1 = LocalPlayerInfo.Instance.GetEquippedWeaponInfo(1);
                 WeaponInfo weaponInfo2 = LocalPlayerInfo.Instance.GetEquippedWeaponInfo(2);
 
-                if (weaponInfo1.m_type == WeaponInfo.Type.EXHEAVY
-                    || weaponInfo2.m_type == WeaponInfo.Type.EXHEAVY)
+                if ((null != weaponInfo1 && weaponInfo1.m_type == WeaponInfo.Type.EXHEAVY)
+                    || (null != weaponInfo2 && weaponInfo2.m_type == WeaponInfo.Type.EXHEAVY))
                 {
                     SystemSelectDialog.ShowMessage("SYSTEM_MESSAGE_CANT_EXHEAVY", OnAutoEquipNormalWeapon, null);
                     return;
