@@ -89,32 +89,38 @@ public class HealthStatus : MonoBehaviour
             {
                 m_sprites[m_curIndex].enabled = true;
             }
+        }
 
-            if (null != m_effectiveSprite)
+        if (null != m_effectiveSprite && 0 <= m_curIndex)
+        {
+            // A positive warning reference warns at or below that value; otherwise the warning
+            // shows only on the lowest sprite with health still above zero.
+            if (0.0f < m_warningRef)
             {
-                // A positive warning reference warns at or below that value; otherwise the warning
-                // shows only on the lowest sprite with health still above zero.
-                if (0.0f < m_warningRef)
+                if (m_value <= m_warningRef)
                 {
-                    if (m_value <= m_warningRef)
+                    if (!m_effectiveSprite.IsActive)
                     {
                         m_effectiveSprite.Activate();
-                    }
-                    else
-                    {
-                        m_effectiveSprite.Inactivate();
                     }
                 }
-                else
+                else if (m_effectiveSprite.IsActive)
                 {
-                    if (0 == m_curIndex && 0.0f < m_value)
+                    m_effectiveSprite.Inactivate();
+                }
+            }
+            else
+            {
+                if (0 == m_curIndex && 0.0f < m_value)
+                {
+                    if (!m_effectiveSprite.IsActive)
                     {
                         m_effectiveSprite.Activate();
                     }
-                    else
-                    {
-                        m_effectiveSprite.Inactivate();
-                    }
+                }
+                else if (m_effectiveSprite.IsActive)
+                {
+                    m_effectiveSprite.Inactivate();
                 }
             }
         }
