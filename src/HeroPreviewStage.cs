@@ -63,10 +63,14 @@ public class HeroPreviewStage : MonoBehaviour
 		if (null != m_mannequinObject)
 		{
 			// When the flag is false the mannequin is detached so it can outlive this stage;
-			// either way it is only hidden here, not destroyed.
+			// otherwise it is destroyed. Either way it is hidden here.
 			if ( !m_destroyAtDisable )
 			{
 				m_mannequinObject.transform.parent = null;
+			}
+			else
+			{
+				UnityEngine.Object.Destroy(m_mannequinObject);
 			}
 			m_mannequinObject.SetActive(false);
 
