@@ -403,21 +403,7 @@ public abstract class Human : Creature
 			if( null != m_animationController )
 				yield return new WaitForSeconds( m_animationController.Inactivate() );
 			
-			if( null != m_weaponObject )
-			{
-				if( m_launcherDict.ContainsKey(m_weaponObject.name) )
-				{
-					m_launcherDict.Remove(m_weaponObject.name);
-					m_curWeapon = null;
-				}
-
-				MechOperator wpOper = m_weaponObject.GetComponent<MechOperator>();
-				if( null!=wpOper )
-					wpOper.PreDestroy();
-
-				Destroy( m_weaponObject );
-				m_weaponObject = null;
-			}
+			DestroyWeaponObject();
 			
 			yield return new WaitForSeconds( OnWeaponChanged(m_reservedWeaponType, m_reservedWeaponObject, m_reservedWeaponGrade) );
 
@@ -438,6 +424,11 @@ public abstract class Human : Creature
 		
 		m_reservedWeaponType = weaponType;
 		m_reservedWeaponGrade = grade;
+		if( null != m_reservedWeaponObject )
+		{
+			StopCoroutine( "DelayedEquipWeapon" );
+			Destroy( m_reservedWeaponObject );
+		}
 		m_reservedWeaponObject = (GameObject)GameObject.Instantiate(weaponPrefab);
 		m_reservedWeaponObject.transform.position = new Vector3(0, -100, 0);
 		
@@ -449,6 +440,7 @@ public abstract class Human : Creature
 
 		if( null == m_animationController )
 		{
+			DestroyWeaponObject();
 			OnWeaponChanged(m_reservedWeaponType, m_reservedWeaponObject, m_reservedWeaponGrade);
 			
 			if( null != m_controller )
@@ -456,10 +448,29 @@ public abstract class Human : Creature
 		}
 		else
 		{
-			StartCoroutine( DelayedEquipWeapon() );
+			StartCoroutine( "DelayedEquipWeapon" );
 		}
 
 		return true;
+	}
+
+	private void DestroyWeaponObject()
+	{
+		if( null != m_weaponObject )
+		{
+			if( m_launcherDict.ContainsKey(m_weaponObject.name) )
+			{
+				m_launcherDict.Remove(m_weaponObject.name);
+				m_curWeapon = null;
+			}
+
+			MechOperator wpOper = m_weaponObject.GetComponent<MechOperator>();
+			if( null!=wpOper )
+				wpOper.PreDestroy();
+
+			Destroy( m_weaponObject );
+			m_weaponObject = null;
+		}
 	}
 
 	public Weapon GetCurrentWeapon()

@@ -52,6 +52,13 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName) { EngineCore.CancelInvoke(this, methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine, null); }
+		public Coroutine StartCoroutine(string methodName)
+		{
+			System.Reflection.MethodInfo method = null;
+			for(System.Type type = GetType(); method == null; type = type.BaseType)
+				method = type.GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+			return Coroutine.Start(this, (IEnumerator)method.Invoke(this, null), methodName);
+		}
 		public void StopCoroutine(string methodName) { Coroutine.Stop(this, methodName); }
 		public void StopAllCoroutines() { Coroutine.Stop(this, null); }
 	}
