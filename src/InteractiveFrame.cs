@@ -96,7 +96,10 @@ public class InteractiveFrame : SimpleUIAnchor
         Vector3 moveSize = m_dstPosition - m_srcPosition;
         foreach (GameObject child in m_childs)
         {
-            child.transform.position = m_childPositions[i] + moveSize;
+            if (null != child)
+            {
+                child.transform.position = m_childPositions[i] + moveSize;
+            }
             ++i;
         }
     }
@@ -114,7 +117,10 @@ public class InteractiveFrame : SimpleUIAnchor
         Vector3 moveSize = m_dstPosition - m_srcPosition;
         foreach (GameObject child in m_childs)
         {
-            child.transform.position = m_childPositions[i] + moveSize;
+            if (null != child)
+            {
+                child.transform.position = m_childPositions[i] + moveSize;
+            }
             ++i;
         }
         if (m_destroyAtHide)
@@ -128,7 +134,10 @@ public class InteractiveFrame : SimpleUIAnchor
             gameObject.SetActive(false);
             foreach (GameObject child in m_childs)
             {
-                child.SetActive(false);
+                if (null != child)
+                {
+                    child.SetActive(false);
+                }
             }
         }
     }
@@ -142,7 +151,10 @@ public class InteractiveFrame : SimpleUIAnchor
         gameObject.SetActive(true);
         foreach (GameObject child in m_childs)
         {
-            child.SetActive(true);
+            if (null != child)
+            {
+                child.SetActive(true);
+            }
         }
 
         CalcDstPosition(true);
@@ -216,7 +228,10 @@ public class InteractiveFrame : SimpleUIAnchor
             delta.z = 0.0f;
             foreach (GameObject child in m_childs)
             {
-                child.transform.position += delta;
+                if (null != child)
+                {
+                    child.transform.position += delta;
+                }
             }
             m_befPosition = m_transform.position;
         }
