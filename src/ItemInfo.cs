@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 /// <summary>
@@ -102,9 +103,9 @@ public abstract class ItemInfo
         if (string.IsNullOrEmpty( strTemp ))
             return;
 
-        // Convert.ToSingle uses the current culture, so a decimal point in the data may parse
-        // differently on some locales; malformed text throws.
-        float val = Convert.ToSingle(strTemp);
+        // Convert.ToSingle uses the invariant culture, so a decimal point in the data parses
+        // the same on every locale; malformed text throws.
+        float val = Convert.ToSingle(strTemp, CultureInfo.InvariantCulture);
         if (val == 0f)
             return;
 
@@ -154,17 +155,17 @@ public abstract class ItemInfo
         // ext value
         if (null != attrCollection.GetNamedItem("EX_ATTR_01"))
         {
-            m_extAttr01 = Convert.ToSingle(attrCollection["EX_ATTR_01"].Value);
+            m_extAttr01 = Convert.ToSingle(attrCollection["EX_ATTR_01"].Value, CultureInfo.InvariantCulture);
         }
 
         if (null != attrCollection.GetNamedItem("EX_ATTR_02"))
         {
-            m_extAttr02 = Convert.ToSingle(attrCollection["EX_ATTR_02"].Value);
+            m_extAttr02 = Convert.ToSingle(attrCollection["EX_ATTR_02"].Value, CultureInfo.InvariantCulture);
         }
 
         if (null != attrCollection.GetNamedItem("EX_ATTR_03"))
         {
-            m_extAttr03 = Convert.ToSingle(attrCollection["EX_ATTR_03"].Value);
+            m_extAttr03 = Convert.ToSingle(attrCollection["EX_ATTR_03"].Value, CultureInfo.InvariantCulture);
         }
 
         // base value
