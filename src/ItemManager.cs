@@ -198,11 +198,12 @@ public class ItemManager
 				
 				if (null != itemInfo)
 				{
-					// A repeated id is logged, and Dictionary.Add then throws ArgumentException
-					// because the key is already present.
+					// A repeated id is logged, and the later entry is skipped so the first one
+					// stays in the table.
 					if (true == m_table.ContainsKey(itemInfo.m_id))
 					{
 						Debug.LogError("ALREADY EXIST IN TABLE - ID: " + itemInfo.m_id);
+						continue;
 					}
 					
 					 m_table.Add(itemInfo.m_id, itemInfo);
@@ -228,12 +229,13 @@ public class ItemManager
 			{
 				SetInfo setInfo = new SetInfo();
 				// Sets follow the same rule: only those whose Load succeeds are stored, and a
-				// repeated id is logged before Add throws.
+				// repeated id is logged and the later entry is skipped.
 				if (true == setInfo.Load(node.Attributes))
 				{
 					if (true == m_setTable.ContainsKey(setInfo.m_id))
 					{
 						Debug.LogError("ALREADY EXIST IN TABLE - ID: " + setInfo.m_id);
+						continue;
 					}
 					
 					 m_setTable.Add(setInfo.m_id, setInfo);
