@@ -276,7 +276,10 @@ public class LocalPlayerInfo : PlayerInfo
 	{
 		if( slot == 0 )
 			return 0;
-		WeaponInfo wInfo = GetEquippedWeaponItem(slot).m_info as WeaponInfo;
+		Item wItem = GetEquippedWeaponItem(slot);
+		WeaponInfo wInfo = (wItem != null) ? (wItem.m_info as WeaponInfo) : null;
+		if( wInfo == null )
+			return 0;
 		return GetBulletCount(wInfo.m_bulletType);
 	}
 	
