@@ -238,7 +238,7 @@ public sealed class MELDATOAndroidPluginManager : MELDATOPluginManager
 	{
 		if( null != m_loginHandler )
 		{
-			Debug.Log(param);
+			Debug.Log("SIGNUP COMPLETED");
 		
 			m_loginHandler(param);
 		}
