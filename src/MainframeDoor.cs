@@ -127,6 +127,7 @@ public class MainframeDoor : MonoBehaviour
         if (false == m_opened)
             return;
 
+        CancelInvoke("OnOpened");
         MELDATOPluginManager.ShowProgress();
 
         m_opened = false;
