@@ -190,13 +190,13 @@ public class Mannequin : Human
 		m_armorSlot.Remove(equipArmorInfo.m_type);
         m_armorSlot[equipArmorInfo.m_type] = itemRefId;
 
-		// Full armour clears every slot but HEAD; any other piece refills missing upper and lower
+		// Full armour clears every other slot but HEAD; any other piece refills missing upper and lower
 		// slots with default pieces and removes full armour.
 		if (equipArmorInfo.m_type == ArmorInfo.Type.FULL_ARMOR)
 		{
 			for (int index = 0; index < (int)ArmorInfo.Type._COUNT; ++index)
 			{
-				if (ArmorInfo.Type.HEAD == (ArmorInfo.Type)index)
+				if (ArmorInfo.Type.HEAD == (ArmorInfo.Type)index || ArmorInfo.Type.FULL_ARMOR == (ArmorInfo.Type)index)
 					continue;
 				m_armorSlot.Remove((ArmorInfo.Type)index);
     		}
