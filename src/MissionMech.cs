@@ -194,7 +194,7 @@ public class MissionMech : Mech {
     public void EnableSwitch(bool enable) {
         m_enableSwitch = enable;
         if (true == m_enableSwitch) {
-            if (null != m_materialForSwitchOn && null != m_materialForSwitchOff) {
+            if (null != m_defaultRenderer && null != m_materialForSwitchOn && null != m_materialForSwitchOff) {
                 // Uses m_switchOnAtStart rather than current state, so re-enabling a switched-on
                 // mech shows the start visuals.
                 m_defaultRenderer.material = (m_switchOnAtStart == true) ? m_materialForSwitchOn : m_materialForSwitchOff;
