@@ -21,13 +21,19 @@ public class ObjectPreviewStage : MonoBehaviour
 	{
 		if ( null != m_targetObject )
 		{
-			GameObject.Destroy(m_targetObject);
+			if ( m_targetObject != m_defaultObject )
+			{
+				GameObject.Destroy(m_targetObject);
+			}
 			m_targetObject = null;
 		}
 
 		if ( null != m_befTargetObject )
 		{
-			GameObject.Destroy(m_befTargetObject);
+			if ( m_befTargetObject != m_defaultObject )
+			{
+				GameObject.Destroy(m_befTargetObject);
+			}
 			m_befTargetObject = null;
 
 		}
@@ -125,6 +131,12 @@ public class ObjectPreviewStage : MonoBehaviour
 			hash.Add("time", 0.35f);
 			hash.Add("easetype", "easeInBack");
 			iTween.ScaleTo(m_targetObject, hash);
+
+			CancelInvoke("OnEndBeforeObjectScale");
+			if ( m_befTargetObject != m_targetObject )
+			{
+				OnEndBeforeObjectScale();
+			}
 
 			m_befTargetObject = m_targetObject;
 
