@@ -38,7 +38,7 @@ public class OptionBGMDialog : OptionContentDialog
         base.OnSelectPositive(obj);
 
         // Skip when this fires during Start before the current volume has been mirrored.
-        if (true == m_initialized)
+        if (true == m_initialized && true == m_onButton.Value)
         {
             AudioSystem.Instance.MuteMusic(false);
 
@@ -50,7 +50,7 @@ public class OptionBGMDialog : OptionContentDialog
     {
         base.OnSelectNegative(obj);
 
-        if (true == m_initialized)
+        if (true == m_initialized && true == m_offButton.Value)
         {
             AudioSystem.Instance.MuteMusic(true);
 
