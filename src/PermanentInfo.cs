@@ -34,7 +34,7 @@ public class PermanentInfo : ItemInfo
             return false;
         }
 
-        string strAttr = attrCollection["type"].Value;
+        string strAttr = (null != attrCollection["type"]) ? attrCollection["type"].Value : null;
         if (string.IsNullOrEmpty(strAttr))
         {
             m_type = Type._UNKNOWN;
