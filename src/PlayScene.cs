@@ -280,7 +280,7 @@ public abstract class PlayScene : Scene
 
         // 방어구
         goods = GoodsManager.Instance.FindRecommendArmor(baseLevel, ArmorInfo.Type.FULL_ARMOR);
-        if (null != goods && null == LocalPlayerInfo.Instance.FindItemWithRefId(goods.m_item.m_id)) goodsList.Add(goods);
+        if (null == fullArmorItem && null != goods && null == LocalPlayerInfo.Instance.FindItemWithRefId(goods.m_item.m_id)) goodsList.Add(goods);
 
         if (0 < goodsList.Count)
         {
