@@ -863,6 +863,10 @@ public abstract class PlayerInfo
                 m_inventoryTable[item.id] = item;
             }
         }
+        else
+        {
+            m_inventoryTable.Clear();
+        }
     }
     #endregion
 }
