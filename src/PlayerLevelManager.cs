@@ -72,10 +72,10 @@ public sealed class PlayerLevelManager
         {
             if (s_instance == null)
             {
-                s_instance = new PlayerLevelManager();
-                // Assigned before Load, so a throw during Load leaves a partly filled instance
-                // that is not retried.
-                s_instance.Load();
+                PlayerLevelManager instance = new PlayerLevelManager();
+                // Assigned only after Load succeeds, so a throw during Load is retried on next access.
+                instance.Load();
+                s_instance = instance;
             }
             return s_instance;
         }
@@ -134,7 +134,7 @@ public sealed class PlayerLevelManager
         {
             return null;
         }
-        return new Attr(type, Convert.ToSingle(strTemp));
+        return new Attr(type, Convert.ToSingle(strTemp, System.Globalization.CultureInfo.InvariantCulture));
     }
 
     /// <summary>
@@ -234,8 +234,10 @@ public sealed class PlayerLevelManager
     /// </summary>
     public void Reload()
     {
-        // Max level and max exp are not reset; they can only grow when reloaded.
+        // Max level and max exp are reset and recomputed from the reloaded data.
         m_table.Clear();
+        m_maxLevel = 0;
+        m_maxExp = 0;
         Load();
     }
 
