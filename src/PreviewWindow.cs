@@ -38,6 +38,9 @@ public class PreviewWindow : MonoBehaviour
   {
     m_uiCamera = UIManager.instance.uiCameras[0].camera;
 
+    if( null == m_targetTransform )
+      m_targetTransform = m_displayTransform;
+
     // A width of zero or less skips all layout and leaves the display where the scene put it.
     if (0.0f < m_width)
     {
@@ -50,9 +53,6 @@ public class PreviewWindow : MonoBehaviour
 
       float screenPixelWidth = m_previewCamera.ViewportToScreenPoint(Vector3.right).x;
       float screenPixelHeight = m_previewCamera.ViewportToScreenPoint(Vector3.up).y;
-
-      if( null == m_targetTransform )
-        m_targetTransform = m_displayTransform;
 
       // Centres the model under the window horizontally, 7.5% up from the bottom of the screen,
       // m_distance in front of the preview camera.
