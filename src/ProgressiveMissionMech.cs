@@ -57,7 +57,7 @@ public class ProgressiveMissionMech : MissionMech {
     private void OnTriggerExit(Collider other) {
         // Leaving after completion changes nothing; before it, progress stops and the bar is
         // released.
-        if (false == m_switchOn) {
+        if (true == other.tag.Equals("Player") && false == m_switchOn && true == m_activated) {
             m_activated = false;
             if (null != m_progressBar) {
                 m_progressBar.InactivateProgress();
