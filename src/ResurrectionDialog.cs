@@ -199,10 +199,13 @@ public class ResurrectionDialog : SystemDialog
 
         MELDATOPluginManager.ShowProgress();
 
-        // If the consume request cannot start, the dialog closes without reviving.
+        // If the consume request cannot start, e.g. offline, the dialog closes without reviving
+        // and the player leaves the scene as on surrender.
         if(false == Torlatra.Instance.ConsumeBuck(SystemConfigure.RESURRECTION_COST, OnConsumeCompleted, OnConsumeFailed))
         {
+            MELDATOPluginManager.HideProgress();
             m_selectedAction    = true;
+            m_surrender         = true;
             this.Close();
         }
     }
