@@ -26,7 +26,7 @@ public class SceneRecordManager : MonoBehaviour
 		{
 			if (null == s_instance)
 			{
-				s_instance = new SceneRecordManager();
+				s_instance = new GameObject("SceneRecordManager").AddComponent<SceneRecordManager>();
 			}
 			
 			return s_instance;
