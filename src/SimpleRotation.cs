@@ -42,6 +42,6 @@ public class SimpleRotation : MonoBehaviour
 	public void Reset()
 	{
 		m_rotation = Vector3.zero;
-		m_transform.localRotation = Quaternion.Euler(m_rotation);
+		transform.localRotation = Quaternion.Euler(m_rotation);
 	}
 }
