@@ -54,6 +54,7 @@ public class Stain : SpriteXZ
 
     new protected void OnDisable() {
         base.OnDisable();
+        CancelInvoke();
     }
 
     private void Update() {
