@@ -74,7 +74,7 @@ public sealed class StatsManager
             return;
         }
         // Types missing from the row leave their Attributes slot untouched.
-        attributes[(int)type] = new Attr(type, Convert.ToSingle(strTemp));
+        attributes[(int)type] = new Attr(type, Convert.ToSingle(strTemp, System.Globalization.CultureInfo.InvariantCulture));
     }
 
     private void LoadAttributes(XmlAttributeCollection attrCollection)
