@@ -32,14 +32,18 @@ public class Supporter : Helper {
 	}
 	
 	protected override void OnDestroy() {
-		s_instance = null;
+		if(s_instance == this) {
+			s_instance = null;
+		}
 		
 		base.OnDestroy();
 	}
 	
 	public override void ImmDestroy() {
 		// Cleared here as well as in OnDestroy so the instance never points to a destroyed object.
-		s_instance = null;
+		if(s_instance == this) {
+			s_instance = null;
+		}
 		
 		base.ImmDestroy();
 	}
