@@ -28,7 +28,7 @@ public class TextMeshController : MonoBehaviour
     public AudioClip m_typingSoundClip;                    // sound is played when text is typed.
 
     private TextMesh        m_textMesh;                     // text mesh object
-    private string          m_text;                         // display text
+    private string          m_text = string.Empty;          // display text
     private StringBuilder   m_displayStrBuilder = new StringBuilder();
 
     private int             m_index;
@@ -92,11 +92,12 @@ public class TextMeshController : MonoBehaviour
 
         // Assigning through Text rather than m_text applies localisation, wrapping and colour once
         // at start.
-        Text = m_defaultText;
-
-        // Typing is switched off after the first Text assignment, so that assignment uses the
+        // Typing is switched off during the first Text assignment, so that assignment uses the
         // default colour and not the grey.
+        bool typingType = m_typingType;
         m_typingType = false;
+        Text = m_defaultText;
+        m_typingType = typingType;
     }
 
     public string MakeColoredText(string text, Color color)
@@ -213,9 +214,9 @@ public class TextMeshController : MonoBehaviour
                 if (m_index < m_text.Length)
                 {
                     m_textMesh.text = MakeColoredText(m_text.Substring(0, m_index), m_defaultColor);
-                    // No sound plays for the character that comes right after a space, and m_time
-                    // is not reset, so the next character follows on the next frame.
-                    if (m_text[m_index] == ' ')
+                    // No sound plays for a space, and m_time is not reset, so the next character
+                    // follows on the next frame.
+                    if (m_text[m_index - 1] == ' ')
                     {
                         return;
                     }
@@ -271,7 +272,7 @@ public class TextMeshController : MonoBehaviour
             {
                 // for deleting '...'.
                 if (3 < m_displayStrBuilder.Length)
-                    m_displayStrBuilder.Remove(m_displayStrBuilder.Length - 3, 1);
+                    m_displayStrBuilder.Remove(m_displayStrBuilder.Length - 3, 3);
                 else
                     m_displayStrBuilder.Remove(0, m_displayStrBuilder.Length);
                 m_displayStrBuilder.Append("...");
