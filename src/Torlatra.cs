@@ -338,6 +338,10 @@ public class Torlatra : MonoBehaviour {
 	private AuthType Authentication() {
 		m_updateTargetAuthType = m_authType;
 		WUAuthentication authMethod = GetAuthenticationMethod(m_authType);
+		if (null == authMethod) {
+			OnAuthenticationFailed(string.Empty);
+			return m_authType;
+		}
         authMethod.Request(
             (requestInfo) => { OnAuthenticationSuccess(requestInfo); },
             (error) => { OnAuthenticationFailed(error); }
@@ -348,6 +352,10 @@ public class Torlatra : MonoBehaviour {
 	private void UpdateAccount(AuthType authType) {
 		m_updateTargetAuthType = authType;
 		WUAuthentication authMethod = GetUpdateAccountMethod(authType);
+		if (null == authMethod) {
+			OnAuthenticationFailed(string.Empty);
+			return;
+		}
 		authMethod.Request(
             (requestInfo) => { OnAuthenticationSuccess(requestInfo); },
             (error) => { OnAuthenticationFailed(error); }
@@ -870,6 +878,10 @@ public class Torlatra : MonoBehaviour {
 				(error) => { OnAddMoneyFailed(error); }
 			);
 		}
+		else
+		{
+			OnAddMoneyFailed(string.Empty);
+		}
 
 	}
 
@@ -896,6 +908,10 @@ public class Torlatra : MonoBehaviour {
     //------------------------------------------------------	
     // ASSUME result == "WU_SUCCESSFUL"
     public bool ConsumeBuck(int buck, System.Action<int> successHandler, System.Action<string> failedHandler) {
+		if (false == IsNetworkReachable ()) {
+			return false;
+		}
+		
 		m_consumeBuckSuccessHandler = successHandler;
 		m_consumeBuckFailedHandler = failedHandler;
 		
