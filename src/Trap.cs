@@ -53,8 +53,8 @@ public class Trap : Enemy {
 	}
 	
 	public override void OnDie(Creature killer, bool immediately) {
-		// A null killer gets no experience. m_info must still be set here.
-		if(null != killer)
+		// A null killer gets no experience, nor does a trap without alien info.
+		if(null != killer && null != m_info)
 			killer.AddExp(AlienInfoManager.Instance.CalculateExp(m_info.m_exp));
 		
 		// Always passes immediately = true, whatever the caller asked for.
