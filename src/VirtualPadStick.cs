@@ -243,6 +243,7 @@ public abstract class VirtualPadStick : MonoBehaviour
 	public void	Hide()
 	{
 		m_alpha = 0;
+		UpdateStickAlpha(m_alpha);
 		enabled = false;
 		// Clears the finger, so a later Show starts with no touch held.
 		Reset();
