@@ -20,7 +20,8 @@ public class VulcanWeaponOperator : WeaponOperator
 	public override void SetDriver (Creature creature, int offsetIndex, Vector3 scale)
 	{
 		m_driver = creature;
-		enabled = (null != m_driver);
+		if (null == m_driver)
+			enabled = false;
 	}
 
 	public override int GetBulletsCount ()
