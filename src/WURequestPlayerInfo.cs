@@ -34,6 +34,8 @@ public sealed class WURequestPlayerInfo : TorlatraRequest
 		
 		if( Torlatra.IsNetworkReachable() )
 			StartCoroutine (RequestPlayerInfo ());
+		else if( onFailure != null )
+			onFailure ("Network is not reachable.");
 
 		return true;
 	}
