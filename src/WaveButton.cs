@@ -32,7 +32,7 @@ public class WaveButton : MonoBehaviour
         {
             // A grade of 1 lights three images and a grade of 2 lights two, so a lower grade shows
             // more images. Grades above 2 light none.
-            for (int i = 0; i <= 2 - record.grade; i++)
+            for (int i = 0; record.grade <= 2 && i <= 3 - record.grade; i++)
             {
                 m_gradeImages[i].SetActive(true);
             }
