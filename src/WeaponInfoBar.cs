@@ -111,8 +111,8 @@ public class WeaponInfoBar : InteractiveFrame
 
         if (null != m_curWeapon)
         {
-            // Negative bullets in the magazine shows a full bar.
-            if (0 > m_useableBullets)
+            // Negative bullets in the magazine, or a weapon with no magazine, shows a full bar.
+            if (0 > m_useableBullets || 0 == m_curWeapon.m_capacity)
             {
                 m_reloadingProgress = 1.0f;
             }
