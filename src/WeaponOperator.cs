@@ -52,7 +52,7 @@ public abstract class WeaponOperator : MechOperator
 	public override void SwitchOn ()
 	{
 
-		StartCoroutine (_SwitchOn ());
+		StartCoroutine ("_SwitchOn");
 	}
 
 	public override void SwitchOff ()
