@@ -266,6 +266,22 @@ public class DeviceTests : GameTest
 	}
 
 	[Fact]
+	public void ASpawnGroupWithOnlyRequiredAliensSendsThemWhenTheHeroWalksIn()
+	{
+		StartCampaign();
+		GameObject group = Spot("REQUIRED", new Vector3(-20, 0, -20), 2);
+		Add<AlienSpawnPointGroup>(group, g => { g.m_maxSpawnableCount = 0; g.m_requiredPrefabs = new[] { Engine.LoadPrefab("Prefabs/Play/Aliens/Wrappers/BRUTE") }; });
+		group.SetActive(true);
+		int aliens = Alien.s_curActiveAliens;
+		Engine.Run(1);
+		Assert.Equal(aliens, Alien.s_curActiveAliens);
+
+		Stand(group.transform.position);
+		Engine.Run(1);
+		Assert.Equal(aliens + 1, Alien.s_curActiveAliens);
+	}
+
+	[Fact]
 	public void ABoardableCarOffersItsBarAndSeatsItsDriverUntilHeAlightsAndAnotherIgnoresTheHero()
 	{
 		StartCampaign();
