@@ -234,6 +234,19 @@ public class DeviceTests : GameTest
 	}
 
 	[Fact]
+	public void ABombWithNoDelaySetToGoOffAtStartBlastsAtOnce()
+	{
+		StartCampaign();
+		GameObject bomb = WithMeshes(Spot("BOMB", new Vector3(-12, 0, -4)));
+		Add<Bomb>(bomb, b => { b.m_activateAtStart = true; b.m_areaMesh = bomb.transform.Find("AREA").GetComponent<MeshRenderer>(); b.m_explosionPrefab = Engine.LoadPrefab("Prefabs/Play/Tactics/BOMB_BLAST"); b.m_radius = 1; b.m_hostileLayerMask = 1 << LayerMask.NameToLayer("Player"); });
+		Stand(bomb.transform.position);
+		Hero.CurHealthPoint = Hero.MaxHealthPoint;
+		bomb.SetActive(true);
+		Engine.Run(0.5f);
+		Assert.True(Hero.CurHealthPoint < Hero.MaxHealthPoint);
+	}
+
+	[Fact]
 	public void AKilledTrapGivesItsExperienceToItsKillerAndIsNoActiveAlien()
 	{
 		StartCampaign();
