@@ -57,7 +57,7 @@ public class TextTypingWithTextMesh : MonoBehaviour
 					
 					// Spaces are silent and return before the timer resets, so the next character
 					// follows on the next frame.
-					if(m_text[m_index] == ' ')
+					if(m_text[m_index - 1] == ' ')
 						return;
 					
 					if(null != m_typingSoundClip)
