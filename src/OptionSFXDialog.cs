@@ -37,7 +37,7 @@ public class OptionSFXDialog : OptionContentDialog
     {
         base.OnSelectPositive(obj);
 
-        if (true == m_initialized)
+        if (true == m_initialized && true == m_onButton.Value)
         {
             AudioSystem.Instance.MuteEffect(false);
 
@@ -50,7 +50,7 @@ public class OptionSFXDialog : OptionContentDialog
         base.OnSelectNegative(obj);
 
         // Skip when this fires during Start before the current volume has been mirrored.
-        if (true == m_initialized)
+        if (true == m_initialized && true == m_offButton.Value)
         {
             AudioSystem.Instance.MuteEffect(true);
 
