@@ -34,7 +34,8 @@ public class SoundTests : GameTest
 		AudioSource music = Music("BGM_PLAY");
 		Assert.Equal("bgm_play", music.clip.name);
 		Assert.True(music.isPlaying && music.loop);
-		Assert.False(intro.isPlaying);
+		// The intro fades out under the new music, then is gone.
+		Assert.True(intro.isPlaying);
 		Engine.Run(1.1f);
 		Assert.Equal(0.4f, music.volume, 3);
 		Assert.Null(Music("BGM_INTRO"));
