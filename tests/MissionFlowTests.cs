@@ -221,6 +221,19 @@ public class MissionFlowTests : GameTest
 	}
 
 	[Fact]
+	public void ARevivalAskedForOfflineEndsTheMissionWithTheBucksKept()
+	{
+		EnterMission();
+		Me.archive.buck = 5;
+		CollectCoinsAndDie(10);
+
+		Engine.InternetReachability = NetworkReachability.NotReachable;
+		Tap("RESURRECTION_DIALOG(Clone)/RESURRECTION");
+		RunUntil(() => Engine.CurrentScene == "SITUATION_ROOM", 5, "the lobby returns");
+		Assert.Equal(5, Me.archive.buck);
+	}
+
+	[Fact]
 	public void WithoutBucksTheRevivalOffersToBuySome()
 	{
 		EnterMission();
