@@ -108,4 +108,16 @@ public class LobbyTests : LobbyTest
 		Assert.False(Shown<DailyBonusDialog>());
 		Assert.Equal(3500, Me.archive.coin);
 	}
+
+	[Fact]
+	public void DailyBonusTakenOfflineClosesItsProgressAndPaysNothing()
+	{
+		EnterLobbyAfter(p => { p.confirmed_events.Add("EV0001"); p.visit_count = 0; p.last_visit_day = DateTime.MinValue; });
+		RunUntil(() => Pressable("CONFIRM"), 3, "daily bonus");
+		int coins = Me.archive.coin;
+		Engine.InternetReachability = NetworkReachability.NotReachable;
+		Tap("CONFIRM");
+		RunUntil(() => !Shown<SystemProgressDialog>() && !Shown<DailyBonusDialog>(), 3, "the progress closes");
+		Assert.Equal(coins, Me.archive.coin);
+	}
 }
