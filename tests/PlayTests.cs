@@ -97,6 +97,23 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void TwoSlotsTappedInQuickSuccessionLeaveTheSecondWeaponInHandAndNoneBehind()
+	{
+		EnterMission();
+		LocalPlayerInfo.Instance.SetActiveWeapon(0);
+		RunUntil(() => "WP000000" == WeaponInHand, 2, "the knife is drawn");
+		Engine.Run(0.5f);
+
+		// The rifle's slot, then at once the pistol's, before the knife is put away.
+		Tap("SLOT_2");
+		Tap("SLOT_1");
+		Engine.Run(1);
+		Assert.Equal("WP000001", WeaponInHand);
+		Assert.Equal("12/60", Bullets);
+		Assert.Null(GameObject.Find("WP000005"));
+	}
+
+	[Fact]
 	public void EachGradeOfAWeaponHoldsAFifthMoreRoundsAndReloadsAnEighthFaster()
 	{
 		EnterMission(player => player.inventory.Find(item => "WP000001" == item.reference).grade = 2);
