@@ -65,6 +65,18 @@ public class DeviceTests : GameTest
 	}
 
 	[Fact]
+	public void AnAlienPassingThroughTheConsoleDoesNotStopTheHerosHack()
+	{
+		StartCampaign();
+		Stand("CONSOLE");
+		Engine.Run(0.5f);
+		Alien crawler = ObjectPoolManager.Spawn(Engine.LoadPrefab("Prefabs/Play/Aliens/CRAWLER"), Find("CONSOLE").transform.position, Quaternion.identity).GetComponent<Alien>();
+		Engine.Frame();
+		crawler.transform.position = new Vector3(-20, 0, -20);
+		RunUntil(() => LevelScript.ActiveStateName != "HACK", 2, "the console is hacked with the hero still on it");
+	}
+
+	[Fact]
 	public void TriggersPassOnAllTheirAndConditionsOrAnyOrConditionAndRepeatOnlyWhenAskedTo()
 	{
 		GameObject and = Spot("AND", Vector3.zero), or = Spot("OR", Vector3.zero);
