@@ -22,7 +22,7 @@ public class SetInfo
         if (string.IsNullOrEmpty(strTemp))
             return;
 
-        float val = Convert.ToSingle(strTemp);
+        float val = Convert.ToSingle(strTemp, System.Globalization.CultureInfo.InvariantCulture);
         if (val == 0f)
             return;
 
