@@ -62,7 +62,7 @@ public class ItemUpgradeInfoDict
             if (string.IsNullOrEmpty(strTemp))
                 return;
 
-            float val = Convert.ToSingle(strTemp);
+            float val = Convert.ToSingle(strTemp, System.Globalization.CultureInfo.InvariantCulture);
             if (val == 0f)
                 return;
 
@@ -105,7 +105,7 @@ public class ItemUpgradeInfoDict
                 }
             }
 
-            materialData.m_probability = Convert.ToSingle(attrCollection["probability"].Value);
+            materialData.m_probability = Convert.ToSingle(attrCollection["probability"].Value, System.Globalization.CultureInfo.InvariantCulture);
             if (null != attrCollection.GetNamedItem("target"))
             {
                 materialData.m_targetItem = attrCollection["target"].Value;
