@@ -37,8 +37,8 @@ public class BulletsInfo : ItemInfo
 	{
 		if(false == base.Load(attrCollection)) return false;
 
-		string bulletTypeString = attrCollection["type"].Value;
-		// An empty type attribute gives _UNKNOWN; a missing attribute throws instead.
+		string bulletTypeString = (null != attrCollection["type"]) ? attrCollection["type"].Value : null;
+		// An empty or missing type attribute gives _UNKNOWN.
 		if(string.IsNullOrEmpty(bulletTypeString))
 			m_type = Type._UNKNOWN;
 		else
