@@ -31,8 +31,8 @@ public class CashInfo : ItemInfo
 	{
 		if(false == base.Load(attrCollection)) return false;
 
-		// An empty type attribute gives _UNKNOWN; a missing attribute throws.
-		string cashTypeString = attrCollection["type"].Value;
+		// An empty or missing type attribute gives _UNKNOWN.
+		string cashTypeString = (null != attrCollection["type"]) ? attrCollection["type"].Value : null;
 		if(string.IsNullOrEmpty(cashTypeString))
 			m_type = Type._UNKNOWN;
 		else
