@@ -34,7 +34,7 @@ public class MineralInfo : ItemInfo
     public override bool IsDurabilityType() { return false; }
 
     /// <summary>
-    /// The "type" attribute is required; empty text maps to _UNKNOWN, unknown text throws.
+    /// Empty or missing "type" maps to _UNKNOWN; unknown text throws.
     /// </summary>
     public override bool Load(XmlAttributeCollection attrCollection)
     {
@@ -43,7 +43,7 @@ public class MineralInfo : ItemInfo
             return false;
         }
 
-        string term = attrCollection["type"].Value;
+        string term = (null != attrCollection["type"]) ? attrCollection["type"].Value : null;
         if (string.IsNullOrEmpty(term))
         {
             m_type = Type._UNKNOWN;
