@@ -136,6 +136,18 @@ public class StoreTests : StoreTest
 		Assert.DoesNotContain(Owned("WP000010").id, Me.equipments);
 		Assert.Equal(TextOf("OWNED"), Text("GOODS_ORDER_DIALOG(Clone)/STATUS"));
 	}
+
+	[Fact]
+	public void AnExheavyWeaponPutsTheOwnedFullArmorOnTheMannequin()
+	{
+		OpenStore(p => { p.archive.buck = 30; p.AddItem("AFA30010", 1); });
+		Order("FILTER_WEAPON", "G0009");
+		Tap("BUY");
+		RunUntil(() => TextOf("SYSTEM_MESSAGE_EQUIP_FULLARMOR") == Text("- SYSTEM SELECT DIALOG -/MESSAGE"), 3, "the rocket launcher offers the full armor");
+		TapWhenReady("YES");
+		RunUntil(() => TextOf("EQUIPPED") == Text("GOODS_ORDER_DIALOG(Clone)/STATUS"), 3, "the rocket launcher is equipped");
+		Assert.Equal(new[] { "AFA30010" }, LocalMannequin.Instance.GetComponent<SkinnedMeshRenderer>().sharedMaterials.Select(m => m.name.Replace(" (Instance)", "")));
+	}
 }
 
 public class UpgradeTests : StoreTest
