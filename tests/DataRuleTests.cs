@@ -1,6 +1,7 @@
 // The rules the data tables are read by: the text column of the phone's language, when a scene is
 // open to the player, and what an upgrade grade costs, its chance and its bonus.
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -66,5 +67,23 @@ public class DataRuleTests : GameTest
 		pistol.Upgrade(upgrade.GetMaterialInfo(upgrade.m_maxGrade));
 		Assert.False(pistol.IsUpgradable);
 		Assert.Null(upgrade.GetMaterialInfo(upgrade.m_maxGrade + 1));
+	}
+
+	[Fact]
+	public void TablesReadTheSameOnAPhoneThatWritesADecimalComma()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			WeaponInfo shotgun = (WeaponInfo)ItemManager.Instance.GetItemInfo("WP000003");
+			Assert.Equal(1.5f, shotgun.Frequency);
+			Assert.Equal(2.5f, shotgun.ReloadTime);
+			Assert.Equal(0.9f, ItemUpgradeInfoDict.Instance.Find(shotgun.m_upgradeRefId).GetMaterialInfo(1).m_probability);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 }
