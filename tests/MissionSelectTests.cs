@@ -118,6 +118,22 @@ public class MissionSelectTests : GameTest
 	}
 
 	[Fact]
+	public void AWaveButtonLightsThreeMarksForGradeOneAndTwoForGradeTwo()
+	{
+		EnterLobby(player =>
+		{
+			player.records.Add(new StageRecord { id = "1001", date = DateTime.Now, grade = 1 });
+			player.records.Add(new StageRecord { id = "2000", date = DateTime.Now, grade = 1 });
+			player.records.Add(new StageRecord { id = "2001", date = DateTime.Now, grade = 2 });
+		});
+		RunUntil(() => Area("1") != null && Area("1").GetComponent<UIRadioBtn>().Value, 5, "the default area is chosen");
+		MissionDialog dialog = Dialog<MissionDialog>();
+		OpenArea("2", dialog);
+
+		Assert.Equal(new[] { 3, 2, 0 }, Enumerable.Range(0, 3).Select(wave => Wave(dialog, 0, wave).GetComponent<WaveButton>().m_gradeImages.Count(g => g.activeSelf)));
+	}
+
+	[Fact]
 	public void TheTacticsGoodsAreOfferedWithTheQuantityOwnedAndCanBeBought()
 	{
 		EnterLobbyAs(1);
