@@ -114,6 +114,19 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void TheKnifeInHandShowsAFullAmmoBar()
+	{
+		EnterMission();
+		LocalPlayerInfo.Instance.SetBulletCount(BulletsInfo.Type.PISTOL, 0);
+		LocalPlayerInfo.Instance.SetBulletCount(BulletsInfo.Type.RIFLE, 0);
+		Stick(false, 1, 0, 1);
+		RunUntil(() => "WP000000" == WeaponInHand, 2, "the knife takes over");
+
+		Engine.Run(1);
+		Assert.Equal(1.0f, ((WeaponInfoBar)UnityEngine.Object.FindObjectOfType(typeof(WeaponInfoBar))).m_bulletStatus.Value);
+	}
+
+	[Fact]
 	public void EachGradeOfAWeaponHoldsAFifthMoreRoundsAndReloadsAnEighthFaster()
 	{
 		EnterMission(player => player.inventory.Find(item => "WP000001" == item.reference).grade = 2);
