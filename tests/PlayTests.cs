@@ -127,6 +127,21 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void PausingWhileTheLeftStickIsHeldHidesTheStick()
+	{
+		EnterMission();
+		VirtualPadStick stick = UnityEngine.Object.FindObjectOfType<VirtualPadLeftStick>();
+		Vector2 start = new Vector2(Screen.width * 0.25f, Screen.height * 0.3f);
+		Engine.Hold(1, start, start + new Vector2(0, 1) * stick.m_boundaryRadius);
+		Engine.Run(0.5f);
+		Assert.Contains(stick.GetComponentsInChildren<exSprite>(), s => s.enabled);
+
+		Tap("OPTIONS");
+		Engine.Run(1);
+		Assert.DoesNotContain(stick.GetComponentsInChildren<exSprite>(), s => s.enabled);
+	}
+
+	[Fact]
 	public void EachGradeOfAWeaponHoldsAFifthMoreRoundsAndReloadsAnEighthFaster()
 	{
 		EnterMission(player => player.inventory.Find(item => "WP000001" == item.reference).grade = 2);
