@@ -65,6 +65,18 @@ public class DeviceTests : GameTest
 	}
 
 	[Fact]
+	public void AnAlienPassingThroughTheConsoleDoesNotStopTheHerosHack()
+	{
+		StartCampaign();
+		Stand("CONSOLE");
+		Engine.Run(0.5f);
+		Alien crawler = ObjectPoolManager.Spawn(Engine.LoadPrefab("Prefabs/Play/Aliens/CRAWLER"), Find("CONSOLE").transform.position, Quaternion.identity).GetComponent<Alien>();
+		Engine.Frame();
+		crawler.transform.position = new Vector3(-20, 0, -20);
+		RunUntil(() => LevelScript.ActiveStateName != "HACK", 2, "the console is hacked with the hero still on it");
+	}
+
+	[Fact]
 	public void TriggersPassOnAllTheirAndConditionsOrAnyOrConditionAndRepeatOnlyWhenAskedTo()
 	{
 		GameObject and = Spot("AND", Vector3.zero), or = Spot("OR", Vector3.zero);
@@ -234,6 +246,19 @@ public class DeviceTests : GameTest
 	}
 
 	[Fact]
+	public void ABombWithNoDelaySetToGoOffAtStartBlastsAtOnce()
+	{
+		StartCampaign();
+		GameObject bomb = WithMeshes(Spot("BOMB", new Vector3(-12, 0, -4)));
+		Add<Bomb>(bomb, b => { b.m_activateAtStart = true; b.m_areaMesh = bomb.transform.Find("AREA").GetComponent<MeshRenderer>(); b.m_explosionPrefab = Engine.LoadPrefab("Prefabs/Play/Tactics/BOMB_BLAST"); b.m_radius = 1; b.m_hostileLayerMask = 1 << LayerMask.NameToLayer("Player"); });
+		Stand(bomb.transform.position);
+		Hero.CurHealthPoint = Hero.MaxHealthPoint;
+		bomb.SetActive(true);
+		Engine.Run(0.5f);
+		Assert.True(Hero.CurHealthPoint < Hero.MaxHealthPoint);
+	}
+
+	[Fact]
 	public void AKilledTrapGivesItsExperienceToItsKillerAndIsNoActiveAlien()
 	{
 		StartCampaign();
@@ -263,6 +288,22 @@ public class DeviceTests : GameTest
 		summoner.OnDamage(Hero, 100000);
 		Engine.Run(3);
 		Assert.Equal(3, Alien.s_curActiveAliens);
+	}
+
+	[Fact]
+	public void ASpawnGroupWithOnlyRequiredAliensSendsThemWhenTheHeroWalksIn()
+	{
+		StartCampaign();
+		GameObject group = Spot("REQUIRED", new Vector3(-20, 0, -20), 2);
+		Add<AlienSpawnPointGroup>(group, g => { g.m_maxSpawnableCount = 0; g.m_requiredPrefabs = new[] { Engine.LoadPrefab("Prefabs/Play/Aliens/Wrappers/BRUTE") }; });
+		group.SetActive(true);
+		int aliens = Alien.s_curActiveAliens;
+		Engine.Run(1);
+		Assert.Equal(aliens, Alien.s_curActiveAliens);
+
+		Stand(group.transform.position);
+		Engine.Run(1);
+		Assert.Equal(aliens + 1, Alien.s_curActiveAliens);
 	}
 
 	[Fact]

@@ -97,6 +97,51 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void TwoSlotsTappedInQuickSuccessionLeaveTheSecondWeaponInHandAndNoneBehind()
+	{
+		EnterMission();
+		LocalPlayerInfo.Instance.SetActiveWeapon(0);
+		RunUntil(() => "WP000000" == WeaponInHand, 2, "the knife is drawn");
+		Engine.Run(0.5f);
+
+		// The rifle's slot, then at once the pistol's, before the knife is put away.
+		Tap("SLOT_2");
+		Tap("SLOT_1");
+		Engine.Run(1);
+		Assert.Equal("WP000001", WeaponInHand);
+		Assert.Equal("12/60", Bullets);
+		Assert.Null(GameObject.Find("WP000005"));
+	}
+
+	[Fact]
+	public void TheKnifeInHandShowsAFullAmmoBar()
+	{
+		EnterMission();
+		LocalPlayerInfo.Instance.SetBulletCount(BulletsInfo.Type.PISTOL, 0);
+		LocalPlayerInfo.Instance.SetBulletCount(BulletsInfo.Type.RIFLE, 0);
+		Stick(false, 1, 0, 1);
+		RunUntil(() => "WP000000" == WeaponInHand, 2, "the knife takes over");
+
+		Engine.Run(1);
+		Assert.Equal(1.0f, ((WeaponInfoBar)UnityEngine.Object.FindObjectOfType(typeof(WeaponInfoBar))).m_bulletStatus.Value);
+	}
+
+	[Fact]
+	public void PausingWhileTheLeftStickIsHeldHidesTheStick()
+	{
+		EnterMission();
+		VirtualPadStick stick = UnityEngine.Object.FindObjectOfType<VirtualPadLeftStick>();
+		Vector2 start = new Vector2(Screen.width * 0.25f, Screen.height * 0.3f);
+		Engine.Hold(1, start, start + new Vector2(0, 1) * stick.m_boundaryRadius);
+		Engine.Run(0.5f);
+		Assert.Contains(stick.GetComponentsInChildren<exSprite>(), s => s.enabled);
+
+		Tap("OPTIONS");
+		Engine.Run(1);
+		Assert.DoesNotContain(stick.GetComponentsInChildren<exSprite>(), s => s.enabled);
+	}
+
+	[Fact]
 	public void EachGradeOfAWeaponHoldsAFifthMoreRoundsAndReloadsAnEighthFaster()
 	{
 		EnterMission(player => player.inventory.Find(item => "WP000001" == item.reference).grade = 2);
