@@ -1,4 +1,4 @@
-// Job 8: the lobby's ACHIEVE tab (AchievePanel, AchievementListDialog, AchievementListItem) with
+// The lobby's ACHIEVE tab (AchievePanel, AchievementListDialog, AchievementListItem) with
 // the progress play reports (AchievementManager, AchievementDelegator) and the rewards it pays.
 // SocialTest holds what the ACHIEVE, FRIENDS and ALIENS tab tests share.
 using System;

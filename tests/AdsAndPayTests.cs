@@ -1,4 +1,4 @@
-// Job 17: the ads (AdvertiseManager with the TnK delegator), the messenger recommendation
+// The ads (AdvertiseManager with the TnK delegator), the messenger recommendation
 // (KakaoTalkDialog) and the salary (PaySystemDialog), from the lobby.
 using System;
 using Xunit;

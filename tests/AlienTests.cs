@@ -1,4 +1,4 @@
-// Job 13, the aliens: spawn groups bring them in, they hunt the hero, die by the game's damage call,
+// The aliens: spawn groups bring them in, they hunt the hero, die by the game's damage call,
 // leave a coin and their containers' drops and count for the achievements. Then the rules under it,
 // with aliens put beside the hero in the wave mission: the AI's states, each alien's attack, death
 // and drops. (The waves themselves are played through by MissionFlowTests.)
@@ -59,7 +59,7 @@ public class AlienTests : GameTest
 	}
 
 	[Fact]
-	public void Job13_AWaveBringsCrawlersThatBiteAndDieByTheHerosGunForACoin()
+	public void AWaveBringsCrawlersThatBiteAndDieByTheHerosGunForACoin()
 	{
 		EnterWaveMission();
 		RunUntil(() => 0 < Object.FindObjectsOfType<Alien>().Length, 20, "wave 1 brings its crawlers in");

@@ -1,4 +1,4 @@
-// Job 10: the lobby's ALIENS tab, the alien encyclopedia (AliensPanel, AliensListDialog,
+// The lobby's ALIENS tab, the alien encyclopedia (AliensPanel, AliensListDialog,
 // AliensListItem, AliensDescDialog, AliensAbilityDialog): what is known of each alien comes from
 // its DETECT_ achievement, which play advances (AchievementDelegatorForAliensInfo).
 using System.Linq;

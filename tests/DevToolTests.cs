@@ -1,4 +1,4 @@
-// Job 20: the developer tools as the DEV_TOOLS scene places them, each doing its one thing through
+// The developer tools as the DEV_TOOLS scene places them, each doing its one thing through
 // the engine stand-in.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 14's level devices: those the campaign's script uses, played through CAMPAIGN_01, and each of
+// The level devices: those the campaign's script uses, played through CAMPAIGN_01, and each of
 // the others placed beside the hero in the campaign while its script waits for the console.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 19: PREPARE's content checker (Downloader) when the app ships an expansion file: it
+// PREPARE's content checker (Downloader) when the app ships an expansion file: it
 // checks the expansion folder, has the phone fetch a missing main file, loads it, and a tap on
 // TAP TO START goes on to INTRO.
 using UnityEngine;

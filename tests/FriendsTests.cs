@@ -1,4 +1,4 @@
-// Job 9: the lobby's FRIENDS tab (FriendsPanel, FriendsListDialog, FriendsListItem,
+// The lobby's FRIENDS tab (FriendsPanel, FriendsListDialog, FriendsListItem,
 // FriendGuideDialog, FriendManualAddDialog): the list from the server, the partner, adding a
 // friend by id and finding friends through the linked social account.
 using System;

@@ -1,4 +1,4 @@
-// Job 3: the lobby (SituationRoom, TopFrame, PanelTabManager), and what the lobby tests share.
+// The lobby (SituationRoom, TopFrame, PanelTabManager), and what the lobby tests share.
 using System;
 using System.Linq;
 using ServerStandIn;

@@ -1,4 +1,4 @@
-// Job 14: the mission flow (MissionPlayScene's waves run by their PlayMaker state machines, the
+// The mission flow (MissionPlayScene's waves run by their PlayMaker state machines, the
 // game's FSM actions, MissionViewer, the reward and resurrection dialogs) and the rules it rests on.
 using System;
 using System.Collections.Generic;
@@ -149,7 +149,7 @@ public class MissionFlowTests : GameTest
 	}
 
 	[Fact]
-	public void Job14_TheWavesAreClearedInTurnAndTheRewardIsPaidOnTheServerBeforeTheLobbyReturns()
+	public void TheWavesAreClearedInTurnAndTheRewardIsPaidOnTheServerBeforeTheLobbyReturns()
 	{
 		EnterMission();
 		Assert.Equal("SURVIVE EVERY WAVE OF ALIENS", ShownText("MISSION_VIEWER/BASE/MISSION_VIEWER_ITEM(Clone)"));

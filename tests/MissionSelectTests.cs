@@ -1,4 +1,4 @@
-// Job 4: choosing a mission in the lobby's MISSION tab (MissionPanel, GUIAreaInfo,
+// Choosing a mission in the lobby's MISSION tab (MissionPanel, GUIAreaInfo,
 // CampaignListDialog, CampaignListItem, MissionDialog, WaveListPageItem, WaveButton) and the rules
 // it rests on: which areas and scenes are open, and the recommended consumables offered.
 using System;

@@ -1,4 +1,4 @@
-// Job 11: the options (OptionDialog and its pages) in the lobby's OPTIONS tab.
+// The options (OptionDialog and its pages) in the lobby's OPTIONS tab.
 using System.Linq;
 using UnityEngine;
 using Xunit;

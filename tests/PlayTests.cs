@@ -1,4 +1,4 @@
-// Job 12, playing a mission as the hero: the player comes from the lobby into wave mission 2000
+// Playing a mission as the hero: the player comes from the lobby into wave mission 2000
 // (MISSION_01), the hero is made from the equipment, and the virtual sticks are touched on their
 // halves of the screen. Then the rules the play rests on: ammo and reload, weapon grades, damage
 // and death of the hero.

@@ -1,4 +1,4 @@
-// Job 18: the scenes' music and the effects through AudioSystem and the audio stand-in, with the
+// The scenes' music and the effects through AudioSystem and the audio stand-in, with the
 // volumes the options saved.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 15: the tactics items in play: each used from a slot acts (TacticsInfo's uses, Supporter,
+// The tactics items in play: each used from a slot acts (TacticsInfo's uses, Supporter,
 // AutoTurret, Collector, Decoy, the grenade, the air strike and the buffs) and is consumed on the server.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Job 16: the tutorial (TutorialPlayScene): its steps run by play, surrender is refused, a death
+// The tutorial (TutorialPlayScene): its steps run by play, surrender is refused, a death
 // revives without the resurrection dialog, and finishing records scene 1000 before the lobby follows.
 using System.Linq;
 using UnityEngine;
