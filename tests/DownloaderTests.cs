@@ -8,7 +8,7 @@ public class DownloaderTests : GameTest
 {
 	static GameObject Checker
 	{
-		get { return ((Prepare)Object.FindObjectOfType(typeof(Prepare))).m_contentChecker; }
+		get { return Object.FindObjectOfType<Prepare>().m_contentChecker; }
 	}
 
 	static string Prompt

@@ -19,7 +19,7 @@ public class PlayTests : GameTest
 	void EnterMission(Action<PlayerRecord> change = null)
 	{
 		EnterLobby(change);
-		((SituationRoom)UnityEngine.Object.FindObjectOfType(typeof(SituationRoom))).OnSelectScene(SceneInfoManager.Instance.GetSceneInfo("2000"));
+		UnityEngine.Object.FindObjectOfType<SituationRoom>().OnSelectScene(SceneInfoManager.Instance.GetSceneInfo("2000"));
 		RunUntil(() => "MISSION_01" == Engine.CurrentScene && null != LocalPlayer.Instance && LocalPlayer.Instance.IsControllable, 20, "the hero is ready in MISSION_01");
 		Engine.Run(0.5f);
 		m_hero = LocalPlayer.Instance;
@@ -42,7 +42,7 @@ public class PlayTests : GameTest
 
 	string Bullets
 	{
-		get { return ((WeaponInfoBar)UnityEngine.Object.FindObjectOfType(typeof(WeaponInfoBar))).m_bulletsCountText.Text; }
+		get { return UnityEngine.Object.FindObjectOfType<WeaponInfoBar>().m_bulletsCountText.Text; }
 	}
 
 	string WeaponInHand
@@ -123,7 +123,7 @@ public class PlayTests : GameTest
 		RunUntil(() => "WP000000" == WeaponInHand, 2, "the knife takes over");
 
 		Engine.Run(1);
-		Assert.Equal(1.0f, ((WeaponInfoBar)UnityEngine.Object.FindObjectOfType(typeof(WeaponInfoBar))).m_bulletStatus.Value);
+		Assert.Equal(1.0f, UnityEngine.Object.FindObjectOfType<WeaponInfoBar>().m_bulletStatus.Value);
 	}
 
 	[Fact]
@@ -177,6 +177,6 @@ public class PlayTests : GameTest
 
 	string HealthText
 	{
-		get { return ((HealthStatusBar)UnityEngine.Object.FindObjectOfType(typeof(HealthStatusBar))).m_hpText.Text; }
+		get { return UnityEngine.Object.FindObjectOfType<HealthStatusBar>().m_hpText.Text; }
 	}
 }

@@ -34,7 +34,7 @@ public class TacticsPlayTests : GameTest
 			}
 		});
 		m_player = Me;
-		((SituationRoom)UnityEngine.Object.FindObjectOfType(typeof(SituationRoom))).OnSelectScene(SceneInfoManager.Instance.GetSceneInfo("2000"));
+		UnityEngine.Object.FindObjectOfType<SituationRoom>().OnSelectScene(SceneInfoManager.Instance.GetSceneInfo("2000"));
 		RunUntil(() => null != Hero && Hero.IsControllable, 20, "the hero takes control");
 		Engine.Frame();
 	}
