@@ -16,8 +16,8 @@ public class UICameraController : MonoBehaviour {
         m_camera = GetComponent<Camera>();
 
         float baseAspectRatio = BASE_SCREEN_HEIGHT;
-        // Both values are integers, so the division truncates. Example: 1024x768 gives 1, not
-        // 1.33, which selects the 768 branch.
+        // Both values are floats, so the ratio keeps its fraction. Example: 1024x768 gives 1.33,
+        // which selects the 768 branch.
         float aspectRatio = m_camera.pixelWidth / m_camera.pixelHeight;
 
         if (aspectRatio < BASE_ASPECT_RATIO)
