@@ -215,9 +215,8 @@ public class AudioSystem : MonoBehaviour
 
                 if (null != m_curBridge)
                 {
-                    AudioMusic bridge = m_curBridge;
+                    m_curBridge.Stop(true);
                     m_curBridge = null;
-                    bridge.Stop(true);
                 }
 
                 m_curMusic = audioMusic;
@@ -232,12 +231,12 @@ public class AudioSystem : MonoBehaviour
                     m_curMusic.Stop(true);
                 }
 
-                AudioMusic prevBridge = m_curBridge;
-                m_curBridge = audioMusic;
-                if (null != prevBridge)
+                if (null != m_curBridge)
                 {
-                    prevBridge.Stop(true);
+                    m_curBridge.Stop(true);
                 }
+
+                m_curBridge = audioMusic;
                 m_curBridge.Play(true);
             }
         }
