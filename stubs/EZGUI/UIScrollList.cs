@@ -94,10 +94,9 @@ public class UIScrollList : MonoBehaviour
 	{
 		if(index < 0 || index >= m_items.Count) return;
 		float overflow = Overflow;
-		float target = overflow > 0f ? Mathf.Clamp01(index * Step / overflow) : 0f;
 		m_scrollTarget = index;
 		m_scrollFrom = m_scrollPos;
-		m_scrollTo = target;
+		m_scrollTo = overflow > 0f ? Mathf.Clamp01(index * Step / overflow) : 0f;
 		m_scrollTime = scrollTime;
 		m_scrollElapsed = 0f;
 		if(scrollTime <= 0f) FinishScroll();
