@@ -29,7 +29,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, double>> s_pendingDestroy = new List<KeyValuePair<Object, double>>();
 		static readonly List<Invocation> s_invokes = new List<Invocation>();
 
-		class Invocation { public MonoBehaviour b; public string name; public double time; public float rate; public bool dead; }
+		class Invocation { public MonoBehaviour behaviour; public string name; public double time; public float rate; public bool dead; }
 
 		internal static bool IsLive(GameObject go) { return !go.m_destroyed && !go.m_template && go.activeInHierarchy; }
 		static bool IsEnabled(Component c) { return !(c is Behaviour b) || b.m_enabled; }
@@ -294,12 +294,12 @@ namespace UnityEngine
 
 		internal static void AddInvoke(MonoBehaviour b, string name, float time, float rate)
 		{
-			s_invokes.Add(new Invocation { b = b, name = name, time = s_time + time, rate = rate });
+			s_invokes.Add(new Invocation { behaviour = b, name = name, time = s_time + time, rate = rate });
 		}
 
 		internal static void CancelInvoke(MonoBehaviour b, string name)
 		{
-			foreach(Invocation i in s_invokes) if(ReferenceEquals(i.b, b) && (name == null || i.name == name)) i.dead = true;
+			foreach(Invocation i in s_invokes) if(ReferenceEquals(i.behaviour, b) && (name == null || i.name == name)) i.dead = true;
 		}
 
 		static void RunInvokes()
@@ -307,12 +307,12 @@ namespace UnityEngine
 			foreach(Invocation i in s_invokes.Where(i => !i.dead && i.time <= s_time + 1e-5).OrderBy(i => i.time).ToList())
 			{
 				if(i.dead) continue;
-				if(i.b.m_destroyed) { i.dead = true; continue; }
+				if(i.behaviour.m_destroyed) { i.dead = true; continue; }
 				if(i.rate > 0f) i.time += i.rate;
 				else i.dead = true;
 				bool found;
-				Call(i.b, i.name, null, false, out found);
-				if(!found) Debug.LogError("Trying to Invoke method: " + i.b.GetType().Name + "." + i.name + " couldn't be called.");
+				Call(i.behaviour, i.name, null, false, out found);
+				if(!found) Debug.LogError("Trying to Invoke method: " + i.behaviour.GetType().Name + "." + i.name + " couldn't be called.");
 			}
 			s_invokes.RemoveAll(i => i.dead);
 		}
