@@ -4,16 +4,16 @@ namespace UnityEngine
 	public static class Random
 	{
 		static uint x, y, z, w;
-		static int s;
+		static int s_seed;
 
 		static Random() { seed = System.Environment.TickCount; }
 
 		public static int seed
 		{
-			get { return s; }
+			get { return s_seed; }
 			set
 			{
-				s = value;
+				s_seed = value;
 				x = (uint)value;
 				y = x * 1812433253u + 1u;
 				z = y * 1812433253u + 1u;
