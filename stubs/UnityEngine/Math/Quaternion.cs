@@ -43,11 +43,11 @@ namespace UnityEngine
 					ey = Math.Atan2(-2.0 * ((double)x * z - (double)w * y), 1.0 - 2.0 * ((double)y * y + (double)z * z));
 					ez = 0.0;
 				}
-				return new Vector3(Positive(ex), Positive(ey), Positive(ez));
+				return new Vector3(Degrees0To360(ex), Degrees0To360(ey), Degrees0To360(ez));
 			}
 			set { this = Euler(value); }
 		}
-		static float Positive(double radians)
+		static float Degrees0To360(double radians)
 		{
 			float d = (float)(radians * (180.0 / Math.PI) % 360.0);
 			if (d <= 0f) d += 360f;
