@@ -43,7 +43,7 @@ public class UIGenerator : MonoBehaviour
 
 		// Without a wired camera, the first camera of the UI manager is used.
 		if (null == m_uiCamera && null != UIManager.instance && 0 < UIManager.instance.uiCameras.Length)
-			m_uiCamera = UIManager.instance.uiCameras[0].camera;
+			m_uiCamera = UIManager.instance.uiCameras[(int)ECamera.WEB_UI].camera;
 	}
 
 	void OnDestroy()
