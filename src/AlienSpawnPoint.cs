@@ -36,7 +36,7 @@ public class AlienSpawnPoint : MonoBehaviour
     {
         if( m_activateBughole && null == m_bugHole && null != bugHoldPrefab ) {
             // y is fixed at 0.02 so the hole sits just above the floor.
-            GameObject go = ObjectPoolManager.Spawn(bugHoldPrefab, new Vector3(m_transform.position.x, 0.02f, m_transform.position.z), Quaternion.identity) as GameObject;
+            GameObject go = ObjectPoolManager.Spawn(bugHoldPrefab, new Vector3(m_transform.position.x, 0.02f, m_transform.position.z), Quaternion.identity);
             m_bugHole = go.GetComponent<BugHole>();
         }
 

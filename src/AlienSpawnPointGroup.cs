@@ -198,7 +198,7 @@ public class AlienSpawnPointGroup : MonoBehaviour, ISimpleTarget
             }
         }
 
-        GameObject go = ObjectPoolManager.Spawn(instantiatedPrefab, position, rotation) as GameObject;
+        GameObject go = ObjectPoolManager.Spawn(instantiatedPrefab, position, rotation);
 
         Alien alien = go.GetComponent<Alien>();
         if (null != alien) {

@@ -176,7 +176,7 @@ public class Creature : Entity, IDestroyTarget {
 		m_dropDelegator = GetComponent<DropDelegator>();
 		m_dissolveDelegate = GetComponent<DissolveDelegate>();
 		m_minimapIndicator = GetComponent<MinimapIndicator>();
-        m_rigidBody = rigidbody as Rigidbody;
+        m_rigidBody = rigidbody;
         if (null != m_rigidBody) {
             m_defaultMass = m_rigidBody.mass;
             m_defaultDrag = m_rigidBody.drag;

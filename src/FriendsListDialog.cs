@@ -46,7 +46,7 @@ public class FriendsListDialog : MonoBehaviour
 			{
 				foreach(TorlatraFriend friend in Torlatra.Instance.Friends)
 				{
-					IUIListObject newItem = m_scrollList.CreateItem(m_itemPrefab) as IUIListObject;
+					IUIListObject newItem = m_scrollList.CreateItem(m_itemPrefab);
 					FriendsListItem item = newItem.gameObject.GetComponent<FriendsListItem>();
 					item.SetFriend(friend, this);
 				}

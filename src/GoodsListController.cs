@@ -78,7 +78,7 @@ public class GoodsListController : MonoBehaviour
     void RecalculateScrollViewableArea()
     {
         Vector3 topOnScreen = m_uiCamera.ViewportToWorldPoint(Vector3.right);
-        float scrollViewWidth = (float)topOnScreen.x * 2.0f;
+        float scrollViewWidth = topOnScreen.x * 2.0f;
 
         float decidedViewWidth = scrollViewWidth * 0.65f;
         m_scrollList.viewableArea = new Vector2(decidedViewWidth, m_scrollList.viewableArea.y);

@@ -167,10 +167,10 @@ public abstract class LevelSelectDialog : Dialog
 		
 		foreach(Goods goods in list)
 		{
-			IUIListObject newItem = m_itemScrollList.CreateItem(m_itemElementPrefab) as IUIListObject;
+			IUIListObject newItem = m_itemScrollList.CreateItem(m_itemElementPrefab);
 			if(newItem != null)
 			{
-				RecommendConsumableListItem item = newItem.gameObject.GetComponent<RecommendConsumableListItem>() as RecommendConsumableListItem;
+				RecommendConsumableListItem item = newItem.gameObject.GetComponent<RecommendConsumableListItem>();
 				if(null != item)
 				{
 					item.SetItem(goods, ShowOrderDialog);
@@ -336,7 +336,7 @@ public abstract class LevelSelectDialog : Dialog
 			IUIListObject iuiListObject = m_itemScrollList.GetItem(i);
 			if(iuiListObject != null)
 			{
-				RecommendConsumableListItem item = iuiListObject.gameObject.GetComponent<RecommendConsumableListItem>() as RecommendConsumableListItem;
+				RecommendConsumableListItem item = iuiListObject.gameObject.GetComponent<RecommendConsumableListItem>();
 				if(null != item)
 				{
 					item.UpdateStatus();

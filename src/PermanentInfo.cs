@@ -94,7 +94,7 @@ public class PermanentInfo : ItemInfo
     /// </summary>
     public override bool UseDelegate(Creature target)
     {
-        Type type = (Type)m_type;
+        Type type = m_type;
         switch (type)
         {
         case Type.COLLECTOR:

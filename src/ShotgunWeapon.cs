@@ -27,7 +27,7 @@ public class ShotgunWeapon : Weapon
 			// Each pellet gets up to ±2 degrees of random pitch and up to ±m_coneAngle of random
 			// yaw.
 			at += new Vector3(Random.Range(-2f, 2f), Random.Range(-m_coneAngle, m_coneAngle), 0);
-			GameObject obj = (GameObject)ObjectPoolManager.Spawn(m_bulletPrefab, spawnPoint.position, Quaternion.Euler(ownerAngles+at));
+			GameObject obj = ObjectPoolManager.Spawn(m_bulletPrefab, spawnPoint.position, Quaternion.Euler(ownerAngles+at));
 			bullet = obj.GetComponent<Projectile>();
 			bullet.m_firer = m_operator.m_driver;
 			// Splits power across pellets and shots per second, e.g. Power 50, 5 shots and

@@ -172,7 +172,7 @@ public class TacticsInfo : ItemInfo
 
     public override bool UseDelegate(Creature target)
     {
-        Type type = (Type)m_type;
+        Type type = m_type;
         switch (type)
         {
         case Type.ATTR:         return UseAttributes(target);
@@ -236,7 +236,7 @@ public class TacticsInfo : ItemInfo
     /// </summary>
     public override int IsAvailableDelegate(Creature target)
     {
-        Type type = (Type)m_type;
+        Type type = m_type;
         switch (type)
         {
         case Type.ATTR:         return IsAvailableAttributes(target);
