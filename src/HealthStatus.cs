@@ -95,33 +95,16 @@ public class HealthStatus : MonoBehaviour
         {
             // A positive warning reference warns at or below that value; otherwise the warning
             // shows only on the lowest sprite with health still above zero.
-            if (0.0f < m_warningRef)
+            bool warning = (0.0f < m_warningRef) ? (m_value <= m_warningRef) : (0 == m_curIndex && 0.0f < m_value);
+
+            // Activate toggles the effect, so it is called only when the warning state changes.
+            if (warning && !m_effectiveSprite.IsActive)
             {
-                if (m_value <= m_warningRef)
-                {
-                    if (!m_effectiveSprite.IsActive)
-                    {
-                        m_effectiveSprite.Activate();
-                    }
-                }
-                else if (m_effectiveSprite.IsActive)
-                {
-                    m_effectiveSprite.Inactivate();
-                }
+                m_effectiveSprite.Activate();
             }
-            else
+            else if (!warning && m_effectiveSprite.IsActive)
             {
-                if (0 == m_curIndex && 0.0f < m_value)
-                {
-                    if (!m_effectiveSprite.IsActive)
-                    {
-                        m_effectiveSprite.Activate();
-                    }
-                }
-                else if (m_effectiveSprite.IsActive)
-                {
-                    m_effectiveSprite.Inactivate();
-                }
+                m_effectiveSprite.Inactivate();
             }
         }
     }
