@@ -68,6 +68,10 @@ public class VehicleControlBar : MonoBehaviour
 
     public void Inactivate()
     {
+        // A player still on board is put out first, since the alight button goes with the bar.
+        if (m_isBoarding)
+            m_vehicle.SetDriver(null);
+
         // The moving pad is turned back on before the bar goes away, so the player can move again.
         VirtualPadController virtualPadController = FindObjectOfType(typeof(VirtualPadController)) as VirtualPadController;
         if (null != virtualPadController)
@@ -123,6 +127,7 @@ public class VehicleControlBar : MonoBehaviour
         {
             // 로컬 플레이어를 탈 것의 운전자로 설정
             m_vehicle.SetDriver(LocalPlayer.Instance);
+            m_isBoarding = true;
 
             // 내릴 것 버튼 활성화
             ActivateButton(m_alightButton);
@@ -144,6 +149,7 @@ public class VehicleControlBar : MonoBehaviour
     {
         // 탈 것의 운전자 해제
         m_vehicle.SetDriver(null);
+        m_isBoarding = false;
 
         // 탈 것 버튼 활성화
         ActivateButton(m_boardingButton);
