@@ -111,14 +111,14 @@ public class SystemConfirmDialog : SystemDialog
     }
 
     /// <summary>
-    /// The handler runs after the base close and pause handling, and s_instance is cleared so the
-    /// next call loads a fresh dialog.
+    /// The handler runs after the base close and pause handling. s_instance is cleared before it,
+    /// so a message the handler shows loads a fresh dialog.
     /// </summary>
     protected override void OnClosed()
     {
         base.OnClosed();
-        if (null != m_confirmHandler) m_confirmHandler();
         s_instance = null;
+        if (null != m_confirmHandler) m_confirmHandler();
     }
 
     private void OnSelectedOk()

@@ -31,6 +31,12 @@ public class SystemDialogTests : GameTest
 		Press("OK");
 		Assert.Equal(1, ok);
 		Assert.Null(SystemConfirmDialog.Instance);
+		// A handler that shows a message of its own gets a dialog that stays and closes in turn.
+		SystemConfirmDialog.ShowMessage("SYSTEM_ERROR_01", () => SystemConfirmDialog.ShowMessage("SYSTEM_ERROR_NETWORK_NOT_REACHABLE", () => ok++));
+		Press("OK");
+		Assert.Equal(Text("SYSTEM_ERROR_NETWORK_NOT_REACHABLE"), SystemConfirmDialog.Instance.m_message.Text);
+		Press("OK");
+		Assert.Equal(2, ok);
 
 		SystemSelectDialog.ShowMessage("AUTHENTICATION_GUEST_MESSAGE_01", () => yes++, () => no++);
 		Assert.Equal(Text("AUTHENTICATION_GUEST_MESSAGE_01"), SystemSelectDialog.Instance.m_contentsText.Text);
