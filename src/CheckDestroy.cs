@@ -43,6 +43,9 @@ public class CheckDestroy : HutongGames.PlayMaker.FsmStateAction, IDestroyChecke
             if (creature.IsAladyCheckingByDestroyChecker())
             {
                 Debug.LogError(creature.ToString() + " IS ALREADY CHECKING BY OTHER DESTROY CHECKER!!!");
+                // One held by another checker never reports here, so it is not counted.
+                if (this != creature.GetDestroyChecker())
+                    m_destroyCount -= 1;
                 continue;
             }
 

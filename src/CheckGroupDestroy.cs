@@ -46,6 +46,9 @@ public class CheckGroupDestroy : HutongGames.PlayMaker.FsmStateAction, IDestroyC
             if (creature.IsAladyCheckingByDestroyChecker())
             {
                 Debug.LogError(creature.ToString() + " IS ALREADY CHECKING BY OTHER DESTROY CHECKER!!!");
+                // One held by another checker never reports here, so it is not counted.
+                if (this != creature.GetDestroyChecker())
+                    m_destroyCount -= 1;
                 continue;
             }
 

@@ -1,5 +1,5 @@
 // The rules the game's missing classes carry, through the scripts that use them: the object pool,
-// the blast of an Explosive, the destroy checker of a wave and the patrol's hand-over on arrival.
+// the blast of an Explosive, the destroy checkers of a wave and the patrol's hand-over on arrival.
 using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
@@ -102,6 +102,30 @@ public class PoolAndCombatTests : GameTest
 		Assert.Equal("WAIT", fsm.ActiveStateName);
 		second.OnDamage(null, 1);
 		RunUntil(() => "CLEARED" == fsm.ActiveStateName, 1, "the wave is cleared when both targets died");
+	}
+
+	[Fact]
+	public void AGroupCheckerDoesNotWaitForANestAnotherCheckerHolds()
+	{
+		GameObject enemies = CreaturePrefab("Enemy");
+		Creature held = Spawn(enemies, 0), nest = Spawn(enemies, 2);
+		GameObject group = new GameObject("NESTS");
+		nest.transform.parent = group.transform;
+		held.transform.parent = group.transform;
+
+		// One state checks the first nest alone and the whole group at once.
+		GameObject wave = Prefab("WAVE", "Default");
+		PlayMakerFSM fsm = wave.AddComponent<PlayMakerFSM>();
+		fsm.states = new[]
+		{
+			new FsmState { name = "WAIT", actions = new FsmStateAction[] { new CheckDestroy { m_targetList = new[] { held } }, new CheckGroupDestroy { m_targetGroup = group, m_perfactEvent = new FsmEvent("CLEARED") } }, transitions = new[] { new FsmTransition { eventName = "CLEARED", toState = "CLEARED" } } },
+			new FsmState { name = "CLEARED", actions = new FsmStateAction[0] },
+		};
+		wave.SetActive(true);
+		Engine.Frame();
+		held.OnDamage(null, 1);
+		nest.OnDamage(null, 1);
+		RunUntil(() => "CLEARED" == fsm.ActiveStateName, 1, "the group is cleared when both nests died");
 	}
 
 	[Fact]
