@@ -208,6 +208,8 @@ public class RewardDialog : SystemDialog
     void OnUpdateRewardFailed(string error)
     {
         m_confirmButton.controlIsEnabled    = true;
+        // The items shown were not added, so the server's error is shown.
+        SystemConfirmDialog.ShowMessage(error);
     }
 
     protected override void OnOpened()

@@ -177,6 +177,12 @@ public class MissionFlowTests : GameTest
 		RunUntil(() => { KillAliens(); return LevelScript.ActiveStateName == "ESCAPE"; }, 20, "the ambush is beaten after the nests");
 		Stand("CONSOLE");
 		Stand("EXIT");
+		// The reward's items can't be added once the server is out of reach, and the player is told.
+		RunUntil(() => null != UnityEngine.Object.FindObjectOfType<RewardDialog>(), 1, "the reward dialog opens");
+		Engine.HttpProxy = "http://127.0.0.1:1";
+		RunUntil(() => null != SystemConfirmDialog.Instance, 2, "the failure shows");
+		Engine.HttpProxy = Server.ProxyAddress;
+		Tap("- SYSTEM CONFIRM DIALOG -/OK");
 		TakeReward();
 	}
 
