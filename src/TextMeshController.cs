@@ -65,10 +65,14 @@ public class TextMeshController : MonoBehaviour
             // Reset text & color when color tagged text doesn't exist in the default text.
             if (!m_useColorTag)
             {
-                // Typing mode starts from a half-grey, half-transparent colour; the real colour
-                // comes back when typing is reset or restarted through SetColor.
+                // Typing mode shows the text half-grey and half-transparent until it is typed; the
+                // configured colour is kept for the typing.
                 if (m_typingType)
+                {
+                    Color typingColor = m_defaultColor;
                     SetColor(new Color(0.5f, 0.5f, 0.5f, 0.5f));
+                    m_defaultColor = typingColor;
+                }
                 else
                     SetColor(m_defaultColor);
             }
@@ -163,7 +167,9 @@ public class TextMeshController : MonoBehaviour
         if (!m_typingType) return;
 
         enabled = false;
+        Color typingColor = m_defaultColor;
         SetColor(new Color(0.5f, 0.5f, 0.5f, 0.5f));
+        m_defaultColor = typingColor;
     }
 
     //----------------------------------------------------------------------------
